@@ -1,0 +1,156 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Alvedex
+{
+    public static class DictParserUtil
+    {
+        private enum ValueType
+        {
+            OBJECT = 0,
+            BOOL = 1,
+            INT = 2,
+            STRING = 3,
+            DATE = 4
+        }
+
+        /// <summary>
+        /// Each parser reads one fixed key from the dictionary, e.g. ParseInt reads "int".
+        /// </summary>
+        public static string ParseType(Dictionary<string, object> dict)
+        {
+            return (string)ParseDictionaryValue(dict, "type", ValueType.STRING);
+        }
+        public static bool ParseBool(Dictionary<string, object> dict)
+        {
+            // A missing or unparsable value makes ParseDictionaryValue return null, and unboxing
+            // null to bool or int throws NullReferenceException; only the string parsers return
+            // null safely.
+            return (bool)ParseDictionaryValue(dict, "bool", ValueType.BOOL);
+        }
+        public static int ParseInt(Dictionary<string, object> dict)
+        {
+            return (int)ParseDictionaryValue(dict, "int", ValueType.INT);
+        }
+        public static BigInteger ParseBigInt(Dictionary<string, object> dict)
+        {
+            // The value is stored as a string, so digits longer than any primitive type survive
+            // intact.
+            string text = (string)ParseDictionaryValue(dict, "bigInt", ValueType.STRING);
+            return new BigInteger(text);
+        }
+        public static string ParseString(Dictionary<string, object> dict)
+        {
+            return (string)ParseDictionaryValue(dict, "string", ValueType.STRING);
+        }
+        public static string ParseStatType(Dictionary<string, object> dict)
+        {
+            return (string)ParseDictionaryValue(dict, "statType", ValueType.STRING);
+        }
+        public static string ParseStatName(Dictionary<string, object> dict)
+        {
+            return (string)ParseDictionaryValue(dict, "statName", ValueType.STRING);
+        }
+        public static string ParseInvestment(Dictionary<string, object> dict)
+        {
+            return (string)ParseDictionaryValue(dict, "investment", ValueType.STRING);
+        }
+        public static int ParseDate(Dictionary<string, object> dict)
+        {
+            return (int)ParseDictionaryValue(dict, "date", ValueType.DATE);
+        }
+        public static List<T> ParseList<T>(Dictionary<string, object> dict)
+        {
+            List<T> result = null;
+            object obj = ParseDictionaryValue(dict, "list", ValueType.OBJECT);
+            if (obj != null)
+            {
+                // Round-trips through JSON text to turn a loosely typed object, such as a JArray,
+                // into List<T>. Returns null when the key is missing or null.
+                result = JsonConvert.DeserializeObject<List<T>>(JsonConvert.SerializeObject(obj));
+            }
+            return result;
+        }
+        /// <summary>
+        /// Logs and returns null on a null dictionary, a missing key, a null value or a failed
+        /// parse; callers must handle null.
+        /// </summary>
+        private static object ParseDictionaryValue(Dictionary<string, object> dict, string key, ValueType type)
+        {
+            object result = null;
+
+            if (dict == null)
+            {
+                Debug.LogError("Dictionary is empty.");
+                return result;
+            }
+
+            object obj = null;
+            if (!dict.TryGetValue(key, out obj))
+            {
+                Debug.LogError("Dictionary value is missing: " + key);
+                return result;
+            }
+
+            if (obj == null)
+            {
+                Debug.LogError("Dictionary value is NULL: " + key);
+                return result;
+            }
+
+            switch (type)
+            {
+                case ValueType.OBJECT:
+                    result = obj;
+                    break;
+                case ValueType.BOOL:
+                    // Lowercased first so that values like "TRUE" or "True" parse.
+                    string text = obj.ToString().ToLower();
+                    if (bool.TryParse(text, out bool result2))
+                    {
+                        result = result2;
+                    }
+                    else
+                    {
+                        Debug.LogError("Unable to parse bool value: " + text);
+                    }
+                    break;
+                case ValueType.INT:
+                    string text2 = obj.ToString();
+                    if (int.TryParse(text2, out int result3))
+                    {
+                        result = result3;
+                    }
+                    else
+                    {
+                        Debug.LogError("Unable to parse int value: " + text2);
+                    }
+                    break;
+                case ValueType.STRING:
+                    // A direct cast, so any non-string value here throws InvalidCastException.
+                    result = (string)obj;
+                    break;
+                case ValueType.DATE:
+                    string text3 = (string)obj;
+                    // Parsed with the current culture, so the accepted date formats depend on the
+                    // device locale.
+                    if (DateTime.TryParse(text3, out DateTime result4))
+                    {
+                        result = TimeUtil.ToUnixTimestamp(result4);
+                    }
+                    else
+                    {
+                        Debug.LogError("Unable to parse date value: " + text3);
+                    }
+                    break;
+                default:
+                    Debug.LogError("Unsupported value type: " + type);
+                    break;
+            }
+
+            return result;
+        }
+    }
+}
