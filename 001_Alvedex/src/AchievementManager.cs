@@ -18,7 +18,7 @@ public class AchievementManager : MonoBehaviourSingleton<AchievementManager>
 		#if UNITY_EDITOR
 				return false;
 		#endif
-		return GameManager.instance.gameMode == GameManager.GameMode.ORIGINAL && (PlatformUtil.isAndroid || PlatformUtil.isIPhone);
+		return GameManager.instance.gameMode == GameMode.Default && (PlatformUtil.isAndroid || PlatformUtil.isIPhone);
 	}
 
 	// platform independent call

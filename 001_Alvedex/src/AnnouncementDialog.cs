@@ -95,7 +95,7 @@ public class AnnouncementDialog : BaseDialog
     
     private void ShowTapToContinue()
     {
-        if (UIManager.instance.uiType == UIManager.UIType.PC)
+        if (UIManager.instance.uiType == UIType.Desktop)
         {
             this.clickToContinueLabel.text = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("click_to_continue");
         }else

@@ -237,7 +237,7 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager>
         return null;
     }
 
-    public void Play(string clipName, bool loop)
+    public void Play(string clipName, bool loop = false)
     {
         AudioClipConfig audioClipConfig = GetAudioClipConfig(clipName);
         if (audioClipConfig != null)

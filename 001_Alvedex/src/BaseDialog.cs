@@ -71,7 +71,7 @@ public class BaseDialog : MonoBehaviour
     virtual protected void Start()
     {
         //Reduce scroll speed on PC due to Unity's bad ScrollRect implementation.
-        if(UIManager.instance.uiType == UIManager.UIType.PC)
+        if(UIManager.instance.uiType == UIType.Desktop)
         {
             SetScrollSensitivity(WEB_SCROLL_SENSITIVITY);
         }

@@ -95,7 +95,7 @@ public class CandidateDialog : BaseDialog
         Vector3 candidatePos = wrapperRect.localPosition;
         // wrapperRect was already dereferenced above, so this null check cannot stop a missing
         // wrapper.
-        if (UIManager.instance.uiType == UIType.Web && candidateSpriteWrapper)
+        if (UIManager.instance.uiType == UIType.Desktop && candidateSpriteWrapper)
         {
             candidatePos.y = CANDIDATE_WEB_Y;
         }
@@ -150,11 +150,11 @@ public class CandidateDialog : BaseDialog
 
         if (spellContainerBackground != null)
         {
-            spellContainerBackground.enabled = UIManager.instance.uiType == UIType.Web;
+            spellContainerBackground.enabled = UIManager.instance.uiType == UIType.Desktop;
         }
 
         if (spellsGridLayoutGroup != null
-            && UIManager.instance.uiType == UIType.Web)
+            && UIManager.instance.uiType == UIType.Desktop)
         {
             spellsGridLayoutGroup.childAlignment = TextAnchor.MiddleCenter;
             spellsGridLayoutGroup.spacing = new Vector2(SPELL_GRID_SPACING_WEB, 0);
@@ -528,7 +528,7 @@ public class CandidateDialog : BaseDialog
                 AudioManager.instance.Play("money_fly", false);
             }
 
-            if (UIManager.instance.uiType == UIType.Web)
+            if (UIManager.instance.uiType == UIType.Desktop)
             {
                 AudioManager.instance.PlayTapMusic();
             }

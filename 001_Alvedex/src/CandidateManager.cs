@@ -39,7 +39,7 @@ public class CandidateManager : MonoBehaviourSingleton<CandidateManager>
         totalElectionEventResources = new BigInteger(0L);
 
         // Load config.
-        if (MonoBehaviourSingleton<GameManager>.instance.gameMode == GameMode.Normal)
+        if (MonoBehaviourSingleton<GameManager>.instance.gameMode == GameMode.Default)
         {
             config = MonoBehaviourSingleton<ConfigManager>.instance.GetConfig<CandidatesConfig>("config", "candidates", false);
         }

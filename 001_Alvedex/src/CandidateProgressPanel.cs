@@ -55,13 +55,13 @@ public class CandidateProgressPanel : MonoBehaviour {
 
   private void Awake( ) {
     if ( backgroundWeb ) {
-      backgroundWeb.gameObject.SetActive( UIManager.instance.uiType == UIType.Web );
+      backgroundWeb.gameObject.SetActive( UIManager.instance.uiType == UIType.Desktop );
     }
     if ( backgroundMobile ) {
       backgroundMobile.gameObject.SetActive( UIManager.instance.uiType == UIType.Mobile );
     }
     if ( edgeGradients ) {
-      edgeGradients.gameObject.SetActive( UIManager.instance.uiType == UIType.Web );
+      edgeGradients.gameObject.SetActive( UIManager.instance.uiType == UIType.Desktop );
     }
     if ( infoPanel ) {
       // Store the starting position of the info panel container and move it below it (for the slide up animation)

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using UnityEngine;
 
 public class DebugUtil

@@ -68,7 +68,7 @@ public class DialogGrid : MonoBehaviour {
 			// 2 instead of defaultIndex.
 			if(
 				MonoBehaviourSingleton<GameManager>.instance.gameMode == GameMode.UserEvent &&
-				MonoBehaviourSingleton<CandidateManager>.instance.candidateState == CandidateState.Default &&
+				MonoBehaviourSingleton<CandidateManager>.instance.candidateState == CandidateState.ElectionNotStarted &&
 				UIManager.instance.uiType == UIType.Mobile
 			) {
 				indexToShow = 2;

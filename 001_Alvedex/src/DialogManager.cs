@@ -58,6 +58,24 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
     }
 
     /// <summary>
+    /// Gets if a dialog is shown or waits in the stack.
+    /// </summary>
+    public static bool HasOpenDialogs()
+    {
+        DialogManager manager = instance;
+        return manager.m_currentDialog != null || manager.m_dialogStack.Count > 0;
+    }
+
+    /// <summary>
+    /// Gets if the visible dialog is a T.
+    /// </summary>
+    public static bool IsShowingDialog<T>() where T : BaseDialog
+    {
+        BaseDialog currentDialog = instance.m_currentDialog;
+        return currentDialog != null && currentDialog is T;
+    }
+
+    /// <summary>
     /// Closes all dialogs in the stack.
     /// </summary>
     public void CloseAllActiveDialogs()
@@ -113,7 +131,7 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
 
     private string GetScreenType()
     {
-        if (UIManager.instance.uiType == UIType.WebGL)
+        if (UIManager.instance.uiType == UIType.Desktop)
         {
             return SCREEN_WEB;
         }

@@ -215,7 +215,7 @@ public class EndorsementManager : MonoBehaviourSingleton<EndorsementManager>
 
     public int GetAvailablePoints()
     {
-        return totalPoints;
+        return totalPoints - spentPoints;
     }
 
     public bool ArePointsMaxedOut()

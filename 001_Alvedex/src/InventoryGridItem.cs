@@ -26,7 +26,7 @@ public class InventoryGridItem : MonoBehaviour
 	// ----------------------------------------
 	// METHODS
 	// ----------------------------------------
-	public void Populate(ItemConfig itemConfig, bool allowRedDot)
+	public void Populate(ItemConfig itemConfig, bool allowRedDot = false)
 	{
 		// Stored even when null, so a null config leaves the row's previous text and icon in
 		// place.

@@ -73,7 +73,7 @@ public class InvestmentBonusStat : GameplayStat
         return bonus;
     }
 
-    public Alvedex.BigInteger ApplyInvestmentBonus(float deltaTime, List<string> statSuffixes)
+    public Alvedex.BigInteger ApplyInvestmentBonus(float deltaTime, List<string> statSuffixes = null)
     {
         Alvedex.BigInteger bonus = null;
 

@@ -64,7 +64,7 @@ public class InvestmentManager : MonoBehaviourSingleton<InvestmentManager>
 		maxInvestmentAmount = 0;
 
 		GameManager gameManager = MonoBehaviourSingleton<GameManager>.instance;
-		if (gameManager.gameMode == GameMode.Live)
+		if (gameManager.gameMode == GameMode.Default)
 		{
 			ConfigManager configManager = MonoBehaviourSingleton<ConfigManager>.instance;
 			config = configManager.GetConfig<InvestmentsConfig>("config", "investments", false);

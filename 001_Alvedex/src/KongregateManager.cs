@@ -540,7 +540,7 @@ public class KongregateManager : MonoBehaviourSingleton<KongregateManager>
 
 	#region Public API
 
-	public void AddAnalyticsEvent(string collection, Dictionary<string, object> evt)
+	public void AddAnalyticsEvent(string collection, Dictionary<string, object> evt = null)
 	{
 		// Events sent before initialization are dropped, not queued.
 		if (initialized)

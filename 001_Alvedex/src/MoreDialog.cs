@@ -356,7 +356,7 @@ public class MoreDialog : BaseDialog
 			else
 			{
 				string messageText = "CloudSave_NotLoggedIn";
-				DialogHelper.DisplayAlert(messageText, null, null);
+				DialogHelper.DisplayAlert(messageText, (Dictionary<string, string>)null, null);
 			}
 		}
 	}

@@ -74,7 +74,7 @@ public class NavigationGridItem : MonoBehaviour
             // Cancel first so a select arriving mid-unselect does not leave two moveLocalY tweens
             // fighting over the icon.
             LeanTween.cancel(icon.gameObject);
-            float offsetY = (UIManager.instance.uiType == UIManager.UIType.Web) ? TWEEN_OFFSET_Y_WEB : TWEEN_OFFSET_Y_MOBILE;
+            float offsetY = (UIManager.instance.uiType == UIType.Desktop) ? TWEEN_OFFSET_Y_WEB : TWEEN_OFFSET_Y_MOBILE;
             // Estimated time keeps the lift playing while the game is paused or time-scaled.
             LeanTween.moveLocalY(icon.gameObject, m_iconOriginalLocalPosition.y + offsetY, TWEEN_TIME).setEase(LeanTweenType.easeOutExpo).setUseEstimatedTime(true);
         }
@@ -130,7 +130,7 @@ public class NavigationGridItem : MonoBehaviour
         if (scrollRectSnap != null)
         {
             // Web jumps straight to the page; other platforms animate the scroll.
-            bool animate = (UIManager.instance.uiType == UIManager.UIType.Web ? false : true);
+            bool animate = (UIManager.instance.uiType == UIType.Desktop ? false : true);
             scrollRectSnap.ShowIndex(index, animate);
         }
     }

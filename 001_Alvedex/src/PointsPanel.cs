@@ -92,7 +92,7 @@ public class PointsPanel : MonoBehaviour {
       if ( staffers > 0 ) {
 
         // Show for all web
-        if ( UIManager.instance.uiType == UIType.Web ) {
+        if ( UIManager.instance.uiType == UIType.Desktop ) {
           visible = true;
         }
 

@@ -110,9 +110,9 @@ public class ResourceManager : MonoBehaviourSingleton<ResourceManager> {
 			user.resources.TryGetValue(resourceType, out resource);
 		}
 		if (resource == null) {
-			// Absent users or resource types fall back to this fixed amount instead of null, so
-			// callers can compare and add without null checks.
-			resource = new BigInteger(50000999);
+			// Absent users or resource types read as zero instead of null, so callers can compare
+			// and add without null checks.
+			resource = new BigInteger(0);
 		}
 		return resource;
 	}
@@ -128,10 +128,8 @@ public class ResourceManager : MonoBehaviourSingleton<ResourceManager> {
 	public void ModifyResources(Dictionary<string, BigInteger> deltas, List<string> statsSuffixes, bool subtract = false) {
 		if (deltas != null && deltas.Count > 0) {
 			foreach (KeyValuePair<string, BigInteger> entry in deltas) {
-				// Both branches add the delta as given, so the subtract flag has no effect on the
-				// result.
 				if (subtract) {
-                    ModifyResource(entry.Key, entry.Value, statsSuffixes);
+                    ModifyResource(entry.Key, 0 - entry.Value, statsSuffixes);
 				} else {
                     ModifyResource(entry.Key, entry.Value, statsSuffixes);
 				}
@@ -139,7 +137,7 @@ public class ResourceManager : MonoBehaviourSingleton<ResourceManager> {
 		}
 	}
 
-	public void ModifyResource(string resourceType, BigInteger delta, List<string> statsSuffixes) {
+	public void ModifyResource(string resourceType, BigInteger delta, List<string> statsSuffixes = null) {
         BigInteger resource = GetResource(resourceType);
 		BigInteger resourceValue = resource + delta;
 		SetResource(resourceType, resourceValue);

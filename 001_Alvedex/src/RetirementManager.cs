@@ -261,7 +261,7 @@ public class RetirementManager : MonoBehaviourSingleton<RetirementManager>
 	}
 
     private void OnSaveUserSuccess() {
-        if (MonoBehaviourSingleton<GameManager>.instance.gameMode == GameManager.GameMode.Standard) {
+        if (MonoBehaviourSingleton<GameManager>.instance.gameMode == GameMode.Default) {
             // Standard mode hard restarts; other modes soft restart.
             MonoBehaviourSingleton<GameManager>.instance.StartCoroutine(MonoBehaviourSingleton<GameManager>.instance.HardRestart(true));
         } else {

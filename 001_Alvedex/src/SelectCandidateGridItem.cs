@@ -60,7 +60,7 @@ public class SelectCandidateGridItem : MonoBehaviour
     {
         // In the main mode, a confirmation appears until the saved "alignment_select_any" stat is
         // above zero. Only accepting the prompt selects the candidate.
-        if (MonoBehaviourSingleton<GameManager>.instance.gameMode == GameMode.Main && MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllValue("alignment_select_any") <= 0)
+        if (MonoBehaviourSingleton<GameManager>.instance.gameMode == GameMode.Default && MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllValue("alignment_select_any") <= 0)
         {
             var options = new ConfirmDialog.Options();
             options.titleText = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("ConfirmAlignment_Title");

@@ -32,7 +32,7 @@ public class ShopManager : MonoBehaviourSingleton<ShopManager>
 		config = null;
 		shopItemConfigsByName.Clear();
 
-		if (GameManager.instance.gameMode == GameMode.Regular) 
+		if (GameManager.instance.gameMode == GameMode.Default) 
 		{
 			config = ConfigManager.instance.GetConfig<ShopConfig>("config", "shop");
         }

@@ -27,7 +27,7 @@ public class StafferBonusStat : GameplayStat
         return bonus;
     }
 
-    public Alvedex.BigInteger ApplyStafferBonus(Alvedex.BigInteger secondsToProcess, List<string> statSuffixes)
+    public Alvedex.BigInteger ApplyStafferBonus(Alvedex.BigInteger secondsToProcess, List<string> statSuffixes = null)
     {
         Alvedex.BigInteger bonus = CalculateStafferBonus(secondsToProcess);
 

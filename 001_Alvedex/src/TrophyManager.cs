@@ -33,7 +33,7 @@ public class TrophyManager : MonoBehaviourSingleton<TrophyManager>
 
         m_intervalTimer = 0;
 
-        if (GameManager.instance.gameMode == GameMode.Alvedex)
+        if (GameManager.instance.gameMode == GameMode.Default)
         {
             config = ConfigManager.instance.GetConfig<TrophiesConfig>("config", "trophies");
         }

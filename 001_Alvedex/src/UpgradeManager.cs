@@ -377,9 +377,8 @@ public class UpgradeManager : MonoBehaviourSingleton<UpgradeManager>
         if (purchaseSuccess)
         {
             UserManager.instance.ModifySavedStat("upgrades_purchased", 1);
-            // Cost is deducted only after the effect applies; ModifyResources receives the cost as
-            // the signed change.
-            ResourceManager.instance.ModifyResources(upgradeConfig.cost, null);
+            // Cost is deducted only after the effect applies.
+            ResourceManager.instance.ModifyResources(upgradeConfig.cost, null, true);
             // The server time becomes the creation time, which marks the upgrade as completed.
             SetUpgradeCreatedAt(upgradeName, TimeManager.instance.serverTime);
         }

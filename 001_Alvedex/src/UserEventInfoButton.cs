@@ -80,7 +80,7 @@ public class UserEventInfoButton : MonoBehaviour
     {
         if (m_eligibleEventSchedule != null)
         {
-            if (MonoBehaviourSingleton<GameManager>.instance.gameMode == GameMode.Story)
+            if (MonoBehaviourSingleton<GameManager>.instance.gameMode == GameMode.Default)
             {
                 UserEventPromoDialog userEventPromoDialog = MonoBehaviourSingleton<DialogManager>.instance.StackDialog<UserEventPromoDialog>(true);
                 userEventPromoDialog.Populate(m_eligibleEventSchedule);

@@ -62,7 +62,7 @@ public class UserManager : MonoBehaviourSingleton<UserManager>
     /// forceDefault bypasses the game mode and always returns the default user. Any mode other than
     /// Default or UserEvent yields null, and callers must handle that.
     /// </summary>
-    public UserModel GetUser(bool forceDefault)
+    public UserModel GetUser(bool forceDefault = false)
     {
         UserModel user = null;
 
@@ -265,7 +265,7 @@ public class UserManager : MonoBehaviourSingleton<UserManager>
 		return counters;
 	}
 
-	public int GetCounter(string key, bool forceDefault)
+	public int GetCounter(string key, bool forceDefault = false)
 	{
 		int result = 0;
 
@@ -278,7 +278,7 @@ public class UserManager : MonoBehaviourSingleton<UserManager>
 		return result;
 	}
 
-	public void SetCounter(string key, int value, bool forceDefault)
+	public void SetCounter(string key, int value, bool forceDefault = false)
 	{
 		Dictionary<string, int> counters = GetCounters(forceDefault);
 		if (counters != null)
@@ -318,7 +318,7 @@ public class UserManager : MonoBehaviourSingleton<UserManager>
 		return result;
 	}
 
-	public void SetFlag(string key, bool value, bool forceDefault)
+	public void SetFlag(string key, bool value, bool forceDefault = false)
 	{
 		Dictionary<string, bool> flags = GetFlags(forceDefault);
 		if (flags != null)
@@ -349,7 +349,7 @@ public class UserManager : MonoBehaviourSingleton<UserManager>
 	/// A stored 0 counts as unset. With a non-zero default, that default is written back into the
 	/// timers and returned.
 	/// </summary>
-	public int GetTimer(string key, bool forceDefault, int defaultValue = 0)
+	public int GetTimer(string key, bool forceDefault = false, int defaultValue = 0)
 	{
 		int result = 0;
 
@@ -369,7 +369,7 @@ public class UserManager : MonoBehaviourSingleton<UserManager>
 		return result;
 	}
 
-	public void SetTimer(string key, int value, bool forceDefault)
+	public void SetTimer(string key, int value, bool forceDefault = false)
 	{
 		Dictionary<string, int> timers = GetTimers(forceDefault);
 		if (timers != null)
@@ -400,7 +400,7 @@ public class UserManager : MonoBehaviourSingleton<UserManager>
 	/// A stored null counts as unset. A non-null default is written back into the tags, so the next
 	/// call finds it.
 	/// </summary>
-	public string GetTag(string key, bool forceDefault, string defaultValue = null)
+	public string GetTag(string key, bool forceDefault = false, string defaultValue = null)
 	{
 		string result = null;
 
@@ -420,7 +420,7 @@ public class UserManager : MonoBehaviourSingleton<UserManager>
 		return result;
 	}
 
-	public void SetTag(string key, string value, bool forceDefault)
+	public void SetTag(string key, string value, bool forceDefault = false)
 	{
 		Dictionary<string, string> tags = GetTags(forceDefault);
 		if (tags != null)

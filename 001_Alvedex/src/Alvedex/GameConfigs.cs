@@ -6,6 +6,134 @@ using PlayFab;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
+[Serializable]
+public class AdHocBonusConfig {
+    public string name;
+    public int duration;
+    public List<EffectConfig> effects;
+    public List<RewardConfig> rewards;
+
+    /// <summary>
+    /// True when the bonus has effects that last for a positive duration.
+    /// </summary>
+    public bool HaveDurationEffects() {
+        return effects != null && effects.Count > 0 && duration > 0;
+    }
+
+    public bool HaveInstantRewards() {
+        return rewards != null && rewards.Count > 0;
+    }
+}
+
+public class AdsConfig {
+    public int rewardVideoCooldown;
+    public int maxStackableAds;
+    public int stackableAdsGracePeriod;
+    public List<string> effectsToApply;
+    public List<EffectConfig> effects;
+    public List<AdHocBonusConfig> adHocAdBonuses;
+    public int adHocMinimumLevel;
+    public int adHocAdsCooldown;
+    public int electionAdDivisor;
+    public int electionAdMinimumLevel;
+    public int offerWallPollingInterval;
+    public int maxFailedAlerts;
+}
+
+[Serializable]
+public class AudioClipConfig {
+    public string name;
+    public string clip;
+    public AudioType type;
+    public float volume;
+}
+
+public class AudioConfig {
+    public List<AudioClipConfig> clips;
+}
+
+[Serializable]
+public class CandidateItemConfig {
+    public string name;
+    public string alignment;
+    public string gender;
+}
+
+[Serializable]
+public class CandidateMilestoneConfig {
+    public int level;
+    public string background;
+    public string prefabSuffix;
+    public string ftue;
+    public string itemName;
+    public int itemCount;
+}
+
+public class CandidatesConfig {
+    public List<CandidateItemConfig> candidates;
+    /// <summary>
+    /// Sorted by ascending level.
+    /// </summary>
+    public List<CandidateMilestoneConfig> milestones;
+    public List<BigInteger> electionEventResources;
+    public string electionSeatPrefix;
+    public BigInteger electionGoalBase;
+    public float electionGoalGrowth;
+}
+
+[Serializable]
+public class EffectConfig {
+    public string effectType;
+    public Dictionary<string, object> effectOptions;
+}
+
+public class EndorsementConfig {
+    public List<string> endorsements;
+    public BigInteger pointsBase;
+    public BigInteger pointsGrowth;
+    public int pointsMax;
+}
+
+public class EndorsementItemConfig {
+    public string name;
+    public string alignment;
+    public List<EndorsementSkillConfig> skills;
+
+    /// <summary>
+    /// Null when no skill of this endorsement has the name.
+    /// </summary>
+    public EndorsementSkillConfig GetSkillConfig(string skillName) {
+        EndorsementSkillConfig result = null;
+        if (skills != null) {
+            foreach (EndorsementSkillConfig skill in skills) {
+                if (skill.name == skillName) {
+                    result = skill;
+                    break;
+                }
+            }
+        }
+        return result;
+    }
+}
+
+[Serializable]
+public class EndorsementSkillConfig {
+    public string name;
+    public string type;
+    public string effectType;
+    public Dictionary<string, object> effectOptions;
+    public List<int> levels;
+    public List<Dictionary<string, object>> prereqs;
+}
+
+public class GameConfig {
+    public BigInteger defaultGameStatDenominator;
+    public BigInteger baseClickBonus;
+    public int offlineDialogCooldown;
+    public int offlineAdBonusMinDuration;
+    public BigInteger offlineAdBonusPercent;
+}
+
 public class IAPConfig {
     public bool disabled;
     public List<IAPBundleConfig> bundles;

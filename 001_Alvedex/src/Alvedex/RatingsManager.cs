@@ -60,7 +60,7 @@ namespace Alvedex {
 
         private bool CanTriggerRatingsFlow() {
             // Any mode other than Standard never prompts.
-            if (MonoBehaviourSingleton<GameManager>.instance.gameMode == GameManager.GameMode.Standard) {
+            if (MonoBehaviourSingleton<GameManager>.instance.gameMode == GameMode.Default) {
                 // Eligibility based on MVT-230 prerequisites:
                 // Only allowed to trigger based on days the player has been playing this game (not total playing days across all games)
                 // Check if player has rated positively before

@@ -1,0 +1,8 @@
+/// <summary>
+/// The kind of a toaster notification.
+/// </summary>
+public enum ToasterType
+{
+    InvestmentBonus,
+    TrophyUnlocked
+}

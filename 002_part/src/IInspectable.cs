@@ -1,0 +1,7 @@
+/// <summary>
+/// Marks a class that shows its own entries in the UxInspector.
+/// </summary>
+public interface IInspectable
+{
+
+}

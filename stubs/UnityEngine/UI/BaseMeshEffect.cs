@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.UI.BaseMeshEffect: a component that changes the mesh of its object's graphic.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public abstract class BaseMeshEffect : UIBehaviour
+	{
+		public abstract void ModifyMesh(VertexHelper vh);
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.UI.MaskableGraphic: a graphic that a Mask can clip.
+namespace UnityEngine.UI
+{
+	public abstract class MaskableGraphic : Graphic
+	{
+	}
+}
