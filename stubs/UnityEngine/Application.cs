@@ -29,7 +29,7 @@ namespace UnityEngine
 
 		public static string persistentDataPath
 		{
-			get { return s_PersistentDataPath; }
+			get { System.IO.Directory.CreateDirectory(s_PersistentDataPath); return s_PersistentDataPath; }
 			internal set { s_PersistentDataPath = value; }
 		}
 

@@ -8,7 +8,8 @@ namespace UnityEngine
 	internal static class Assets
 	{
 		private static readonly string[] s_Extensions = { ".prefab", ".json", ".csv", ".txt" };
-		private static readonly Type[] s_Placeholders = { typeof(Sprite), typeof(Texture2D), typeof(AudioClip) };
+		// Missing art and sound get a blank asset; so do the audio mixer and its groups, which hold only state here.
+		private static readonly Type[] s_Placeholders = { typeof(Sprite), typeof(Texture2D), typeof(AudioClip), typeof(Audio.AudioMixer), typeof(Audio.AudioMixerGroup) };
 
 		/// <summary>Files under Resources/ by lower-case path without extension (Unity's lookups ignore case).</summary>
 		private static Dictionary<string, List<string>> s_Files;
