@@ -65,7 +65,7 @@ public class GameHelpManager : MonoBehaviourSingleton<GameHelpManager>
         string firstPage = string.Empty;
         if (m_config != null && m_config.pages != null)
         {
-            if (m_config.pages.Count > 1)
+            if (m_config.pages.Count > 0)
             {
                 firstPage = m_config.pages[0];
             }

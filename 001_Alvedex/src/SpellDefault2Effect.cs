@@ -60,8 +60,6 @@ public class SpellDefault2Effect : BaseEffect
         parameters.Add("bonus", value.ToString("#,##0.##"));
         parameters.Add("duration", duration.ToString());
 
-        // This looks up the same text key that SpellDefault1Effect uses, but with "bonus" and
-        // "duration" parameters.
-        return MonoBehaviourSingleton<LocalizationManager>.instance.GetText("effect_desc_spell_default_1", parameters);
+        return MonoBehaviourSingleton<LocalizationManager>.instance.GetText("effect_desc_spell_default_2", parameters);
     }
 }

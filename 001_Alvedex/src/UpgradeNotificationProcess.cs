@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The red dot that tells of upgrades: shown while some purchasable upgrade is affordable. There is
-/// one in the UI; UpgradeManager resets it when the upgrades are reset.
+/// The red dot that tells of upgrades: shown while some purchasable upgrade is affordable. It also
+/// pushes upgrades that became purchasable into the upgrades dialog. There is one in the UI;
+/// UpgradeManager resets it when the upgrades are reset.
 /// </summary>
 public class UpgradeNotificationProcess : UINotificationDot
 {
@@ -48,10 +49,14 @@ public class UpgradeNotificationProcess : UINotificationDot
             {
                 foreach (UpgradeItemConfig upgradeConfig in purchasableConfigs)
                 {
+                    // Upgrades whose prereqs were met since the dialog was built join its grid.
+                    if (UpgradesDialog.instance != null && UpgradesDialog.instance.populated)
+                    {
+                        UpgradesDialog.instance.PushNewUpgrade(upgradeConfig);
+                    }
                     if (MonoBehaviourSingleton<ResourceManager>.instance.HasResourceAmounts(upgradeConfig.cost))
                     {
                         show = true;
-                        break;
                     }
                 }
             }

@@ -1,13 +1,17 @@
 // Stand-in for the Supersonic (ironSource) ads SDK (Supersonic.Agent, SupersonicEvents, SupersonicConfig,
 // SupersonicError, SupersonicPlacement). Once initialized a rewarded video is always available: showing it opens
-// it, plays it for a second, rewards the player and closes it, each as SupersonicEvents on a later frame. The
-// offerwall opens and closes again with no credits earned.
+// it, plays it for a second, rewards the player and closes it, each as SupersonicEvents on a later frame; unless a
+// test's own call has set Supersonic.testVideosClosedEarly, then the player closes it before the end, unrewarded.
+// The offerwall opens and closes again with no credits earned.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public class Supersonic
 {
+	// Off unless a test sets it: then rewarded videos close before their end, with no reward.
+	public static bool testVideosClosedEarly;
+
 	private static SupersonicAgent s_agent;
 
 	public static SupersonicAgent Agent
@@ -76,7 +80,10 @@ public class SupersonicAgent
 			PluginLoop.Later(() =>
 			{
 				SupersonicEvents.RaiseVideoEnd();
-				SupersonicEvents.RaiseRewardedVideoAdRewarded(new SupersonicPlacement("DefaultRewardedVideo", "Reward", 1));
+				if (!Supersonic.testVideosClosedEarly)
+				{
+					SupersonicEvents.RaiseRewardedVideoAdRewarded(new SupersonicPlacement("DefaultRewardedVideo", "Reward", 1));
+				}
 				PluginLoop.Later(() =>
 				{
 					m_showing = false;

@@ -118,6 +118,13 @@ namespace UnityEngine
 		/// <summary>A tap on the active object whose path ends with path; ambiguous or unknown paths print the candidates.</summary>
 		private static void Click(string path)
 		{
+			// PATH#N taps the Nth (from 1) of several objects at PATH, in the order show prints them.
+			int hash = path.LastIndexOf('#');
+			int nth = 0;
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+			{
+				path = path.Substring(0, hash);
+			}
 			string[] parts = path.Trim('/').Split('/');
 			List<GameObject> matches = new List<GameObject>();
 			List<GameObject> clickable = new List<GameObject>();
@@ -132,7 +139,8 @@ namespace UnityEngine
 					}
 				}
 			}
-			GameObject target = clickable.Count == 1 ? clickable[0] : clickable.Count == 0 && matches.Count == 1 ? matches[0] : null;
+			List<GameObject> choices = clickable.Count > 0 ? clickable : matches;
+			GameObject target = nth > 0 ? (nth <= choices.Count ? choices[nth - 1] : null) : clickable.Count == 1 ? clickable[0] : clickable.Count == 0 && matches.Count == 1 ? matches[0] : null;
 			if (target != null)
 			{
 				Tap(target);
@@ -140,8 +148,8 @@ namespace UnityEngine
 			}
 			if (matches.Count > 0)
 			{
-				Host.Print("'" + path + "' is ambiguous:");
-				PrintPaths(clickable.Count > 0 ? clickable : matches);
+				Host.Print("'" + path + "' is ambiguous (PATH#N picks the Nth):");
+				PrintPaths(choices);
 				return;
 			}
 			List<GameObject> candidates = new List<GameObject>();

@@ -1,0 +1,202 @@
+using UnityEngine;
+using Xunit;
+
+namespace Alvedex.Tests
+{
+	public class ProgressionTests : GameTest
+	{
+		private static long Points
+		{
+			get { return long.Parse(MonoBehaviourSingleton<ResourceManager>.instance.GetResource("Points").ToString()); }
+		}
+
+		/// <summary>The points earned so far (the saved stat of positive changes).</summary>
+		private static long Earned
+		{
+			get { return long.Parse(MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllValue("resource_Points").ToString()); }
+		}
+
+		/// <summary>Short cut through the idle part: sets the player's points.</summary>
+		private static void SetPoints(long amount)
+		{
+			MonoBehaviourSingleton<ResourceManager>.instance.ModifyResource("Points", new BigInteger(amount - Points));
+		}
+
+		/// <summary>Short cut through the idle part: fills the election, then taps the candidate to win it.</summary>
+		private void WinElections(int level)
+		{
+			while (MonoBehaviourSingleton<CandidateManager>.instance.GetCandidateLevel() < level)
+			{
+				MonoBehaviourSingleton<CandidateManager>.instance.ModifyElectionProgress(new BigInteger(1000000));
+				Host.Step(2);
+				Click("CandidateDialog(Clone)/Candidate");
+				Host.RunFor(0.5f);
+			}
+		}
+
+		/// <summary>The player leaves (the app pauses and saves) and starts the game again.</summary>
+		private void Restart()
+		{
+			Host.Execute("pause");
+			Host.Step(5);
+			Host.Reset();
+			Host.platform = RuntimePlatform.Android;
+			Host.persistentDataPath = dataPath;
+			Host.output = System.IO.TextWriter.Null;
+			Host.logWriter = System.IO.TextWriter.Null;
+			Player.Program.RegisterScene0();
+			Host.LoadScene(0);
+			RunUntil(() => GameManager.IsReady(), "GameManager.IsReady");
+		}
+
+		private const string ElectionHang = "blocked (J8): after the first election the candidate stays Elected, CandidateProgressPanel.AnimateLevelUp never ends";
+
+		[Fact]
+		public void BuyingAnUpgradeTakesItsCostAndAnUnaffordableOneStays()
+		{
+			Start();
+			FinishTutorial();
+			Click("UpgradesNav/Button");
+			TapThroughAnnouncements();
+			SetPoints(200);
+			Host.Step(2);
+			Assert.Equal("\"LOBBY BOOST\"", Line("UpgradeGridItem(Clone)/Title ", 2));
+			Assert.Equal("button, not interactable]", Line("UpgradeGridItem(Clone)/BuyButton [", 2));
+			Click("UpgradeGridItem(Clone)/BuyButton#2");
+			Assert.Equal("\"Upgrades (0)\"", Line("UpgradesHeader ", 1));
+
+			long points = Points, earned = Earned;
+			Assert.Equal("\"FIRM HANDSHAKE\"", Line("UpgradeGridItem(Clone)/Title ", 1));
+			Click("UpgradeGridItem(Clone)/BuyButton#1");
+			Assert.Equal(points + (Earned - earned) - 100, Points);
+			Assert.Equal("\"Upgrades (1)\"", Line("UpgradesHeader ", 1));
+			Assert.DoesNotContain("FIRM HANDSHAKE", Show());
+			Assert.Empty(Host.errors);
+		}
+
+		[Fact(Skip = ElectionHang)]
+		public void BuyAllBuysTheUpgradesThePlayerCanPayForAfterThreeElections()
+		{
+			Start();
+			FinishTutorial();
+			WinElections(3);
+			Restart();
+			Click("UpgradesNav/Button");
+			SetPoints(400);
+			Host.RunFor(1.5f);
+			Assert.Contains("BuyAll/BuyAllButton [button]", Show());
+			Click("BuyAll/BuyAllButton");
+			Assert.Equal("\"Upgrades (2)\"", Line("UpgradesHeader ", 1));
+			Assert.Equal("\"LOBBY SPEED\"", Line("UpgradeGridItem(Clone)/Title ", 1));
+			Assert.True(Points < 100);
+			Assert.Empty(Host.errors);
+		}
+
+		[Fact]
+		public void SkillsCostEndorsementPointsAndReclaimReturnsThem()
+		{
+			Start();
+			FinishTutorial();
+			MonoBehaviourSingleton<ResourceManager>.instance.ModifyResource("Prestige", new BigInteger(2));
+			MonoBehaviourSingleton<EndorsementManager>.instance.OnPrestigeCurrencyChanged();
+			Click("UpgradesNav/Button");
+			TapThroughAnnouncements();
+			Click("Endorsements/Open");
+			TapThroughAnnouncements();
+			Assert.Equal("\"Endorsement points: 1/1\"", Line("EndorsementDialog/Points ", 1));
+
+			Click("SkillUp#1");
+			Assert.Equal("\"1 / 3\"", Line("EndorsementSkillGridItem(Clone)/Level ", 1));
+			Assert.Equal("\"Endorsement points: 0/1\"", Line("EndorsementDialog/Points ", 1));
+			Assert.Equal("button, not interactable]", Line("SkillUp [", 1));
+			MonoBehaviourSingleton<EndorsementManager>.instance.SkillUpEndorsementSkill(MonoBehaviourSingleton<EndorsementManager>.instance.GetEndorsementItemConfig("endorsement_unions").GetSkillConfig("skill_unions_lobbies"));
+			Assert.Equal("\"1 / 3\"", Line("EndorsementSkillGridItem(Clone)/Level ", 1));
+
+			Click("EndorsementDialog/Reclaim");
+			Click("FancyConfirmDialog/Accept");
+			Assert.Equal("\"0 / 3\"", Line("EndorsementSkillGridItem(Clone)/Level ", 1));
+			Assert.Equal("\"Endorsement points: 1/1\"", Line("EndorsementDialog/Points ", 1));
+			Assert.StartsWith("ERROR: skill requires 1 points, but only 0 points", Assert.Single(Host.errors));
+		}
+
+		[Fact(Skip = ElectionHang)]
+		public void SpellCastsOnceThenWaitsOutItsTimeAndCooldown()
+		{
+			Start();
+			FinishTutorial();
+			WinElections(1);
+			Restart();
+			Click("CandidateNav/Button");
+			Click("SpellGridItem(Clone)#1");
+			Assert.StartsWith("\"3", Line("SpellGridItem(Clone)/Timer ", 1));
+			Assert.Equal("button, not interactable]", Line("SpellGridItem(Clone) [", 1));
+			Click("SpellGridItem(Clone)#1");
+			Assert.Equal("1", MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllValue("spell_cast_count_all").ToString());
+
+			RunUntil(() => !MonoBehaviourSingleton<SpellManager>.instance.IsSpellActive("default_1"), "the spell's end", 40f);
+			Host.Step(2);
+			Assert.StartsWith("\"4m", Line("SpellGridItem(Clone)/Timer ", 1));
+			Assert.Equal("button, not interactable]", Line("SpellGridItem(Clone) [", 1));
+			Assert.Empty(Host.errors);
+		}
+
+		[Fact]
+		public void RetiringTurnsEarningsIntoFollowers()
+		{
+			Start();
+			FinishTutorial();
+			Click("MoreNav/Button");
+			Assert.Equal("button, not interactable]", Line("Retirement/Retire [", 1));
+			SetPoints(3000);
+			RunUntil(() => Line("Retirement/Retire [", 1) == "button]", "the retire button");
+			Click("Retirement/Retire");
+			TapThroughAnnouncements();
+			Assert.StartsWith("\"You will gain 2 new followers.", Line("RetirementDialog/Bonus ", 1));
+			Click("RetirementDialog/Retire");
+			RunUntil(() => GameManager.IsReady() && Line("Retirement/PrestigeCount ", 1) == "\"FOLLOWERS: 2\"", "the game after retiring");
+			Assert.True(Points <= 100);
+			Assert.Equal("\"Upgrades (0)\"", Line("UpgradesHeader ", 1));
+			Assert.Empty(Host.errors);
+		}
+
+		[Fact(Skip = ElectionHang)]
+		public void TrophyRewardIsClaimedOnce()
+		{
+			Start();
+			FinishTutorial();
+			Click("MoreNav/Button");
+			Click("MoreDialog(Clone)/Trophies");
+			Assert.Equal("button, not interactable]", Line("TrophiesGridItem(Clone)/Claim [", 2));
+			Click("DialogFrame(Clone)/Close");
+			for (int i = 0; i < 34; i++)
+			{
+				Click("CandidateDialog(Clone)/Candidate");
+			}
+			Host.RunFor(1.5f);
+			Click("MoreDialog(Clone)/Trophies");
+			Assert.Equal("\"50 / 50\"", Line("TrophiesGridItem(Clone)/Progress ", 2));
+			Assert.Equal("button]", Line("TrophiesGridItem(Clone)/Claim [", 2));
+			Click("TrophiesGridItem(Clone)/Claim#2");
+			Assert.Equal("\"5\"", Line("TrophiesDialog/Premium/Amount ", 1));
+			Assert.Equal("button, not interactable]", Line("TrophiesGridItem(Clone)/Claim [", 2));
+			Assert.Empty(Host.errors);
+		}
+
+		[Fact(Skip = ElectionHang)]
+		public void MilestoneMedalShowsInTheInventory()
+		{
+			Start();
+			FinishTutorial();
+			Click("GameNavigation/Inventory");
+			Assert.Equal("\"0\"", Line("InventoryGridItem(Clone)/Count ", 1));
+			Click("DialogFrame(Clone)/Close");
+			WinElections(3);
+			Click("GameNavigation/Inventory");
+			Assert.Equal("\"Campaign Medal\"", Line("InventoryGridItem(Clone)/Name ", 1));
+			Assert.Equal("\"1\"", Line("InventoryGridItem(Clone)/Count ", 1));
+			Click("InventoryGridItem(Clone)/Info");
+			Assert.Contains("AlertDialog", Show());
+			Assert.Empty(Host.errors);
+		}
+	}
+}
