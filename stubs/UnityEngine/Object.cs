@@ -41,7 +41,8 @@ namespace UnityEngine
 		public override bool Equals(object other)
 		{
 			Object otherObject = other as Object;
-			if (otherObject == null && other != null)
+			// Only a non-Object is unequal at once; a destroyed Object compares as Unity does (equal to itself), so lists can still remove it.
+			if (ReferenceEquals(otherObject, null) && other != null)
 			{
 				return false;
 			}

@@ -1,5 +1,4 @@
 using System.IO;
-using Player;
 using UnityEngine;
 using Xunit;
 
@@ -168,24 +167,6 @@ namespace Alvedex.Tests
 		private static BigInteger Resource(string type)
 		{
 			return MonoBehaviourSingleton<ResourceManager>.instance.GetResource(type);
-		}
-
-		/// <summary>Quits as a player does (the game saves) and starts the game again on the same data folder.</summary>
-		private void Restart()
-		{
-			Host.Execute("quit");
-			Host.Reset();
-			Host.persistentDataPath = dataPath;
-			Host.output = TextWriter.Null;
-			Host.logWriter = TextWriter.Null;
-			Program.RegisterScene0();
-			Host.LoadScene(0);
-			RunUntil(() => GameManager.IsReady() || Show().Contains("StartButtons/Start [button]"), "the game");
-			if (!GameManager.IsReady())
-			{
-				Click("StartButtons/Start");
-				RunUntil(() => GameManager.IsReady(), "GameManager.IsReady");
-			}
 		}
 	}
 }

@@ -13,12 +13,6 @@ namespace Alvedex.Tests
 			return int.Parse(Line("PointsPanel/Points \"$", 1).Trim('"').Replace(",", ""));
 		}
 
-		private void Restart()
-		{
-			Host.Execute("quit");
-			Start();
-		}
-
 		[Fact]
 		public void BasicTutorialPlaysThroughOpensTheNavigationAndStaysDoneAfterARestart()
 		{

@@ -41,6 +41,14 @@ namespace Alvedex.Tests
 			RunUntil(() => GameManager.IsReady(), "GameManager.IsReady");
 		}
 
+		/// <summary>The player leaves (the app quits and saves) and starts the game again on the same data folder and platform.</summary>
+		protected void Restart()
+		{
+			RuntimePlatform platform = Host.platform;
+			Host.Execute("quit");
+			Start(platform);
+		}
+
 		/// <summary>
 		/// Plays the basic tutorial through after Start(), as a player does what it asks: taps through its
 		/// messages, buys 10 of the first lobby and 5 of the second, opens the candidate page, picks the first

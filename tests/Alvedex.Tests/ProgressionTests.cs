@@ -22,34 +22,21 @@ namespace Alvedex.Tests
 			MonoBehaviourSingleton<ResourceManager>.instance.ModifyResource("Points", new BigInteger(amount - Points));
 		}
 
-		/// <summary>Short cut through the idle part: fills the election, then taps the candidate to win it.</summary>
+		/// <summary>
+		/// Short cut through the idle part: fills each election, taps the candidate to win it and waits out the
+		/// elected sequence (about 4 s; taps are refused until the next election is ready).
+		/// </summary>
 		private void WinElections(int level)
 		{
-			while (MonoBehaviourSingleton<CandidateManager>.instance.GetCandidateLevel() < level)
+			CandidateManager candidates = MonoBehaviourSingleton<CandidateManager>.instance;
+			while (candidates.GetCandidateLevel() < level)
 			{
-				MonoBehaviourSingleton<CandidateManager>.instance.ModifyElectionProgress(new BigInteger(1000000));
+				candidates.ModifyElectionProgress(new BigInteger(1000000));
 				Host.Step(2);
 				Click("CandidateDialog(Clone)/Candidate");
-				Host.RunFor(0.5f);
+				RunUntil(() => candidates.candidateState == CandidateState.Active, "the next election");
 			}
 		}
-
-		/// <summary>The player leaves (the app pauses and saves) and starts the game again.</summary>
-		private void Restart()
-		{
-			Host.Execute("pause");
-			Host.Step(5);
-			Host.Reset();
-			Host.platform = RuntimePlatform.Android;
-			Host.persistentDataPath = dataPath;
-			Host.output = System.IO.TextWriter.Null;
-			Host.logWriter = System.IO.TextWriter.Null;
-			Player.Program.RegisterScene0();
-			Host.LoadScene(0);
-			RunUntil(() => GameManager.IsReady(), "GameManager.IsReady");
-		}
-
-		private const string ElectionHang = "blocked (J8): after the first election the candidate stays Elected, CandidateProgressPanel.AnimateLevelUp never ends";
 
 		[Fact]
 		public void BuyingAnUpgradeTakesItsCostAndAnUnaffordableOneStays()
@@ -74,20 +61,32 @@ namespace Alvedex.Tests
 			Assert.Empty(Host.errors);
 		}
 
-		[Fact(Skip = ElectionHang)]
+		[Fact]
 		public void BuyAllBuysTheUpgradesThePlayerCanPayForAfterThreeElections()
 		{
 			Start();
 			FinishTutorial();
 			WinElections(3);
+			// The upgrades page sets up its buy-all button when it is built, as a session starts.
 			Restart();
 			Click("UpgradesNav/Button");
-			SetPoints(400);
-			Host.RunFor(1.5f);
-			Assert.Contains("BuyAll/BuyAllButton [button]", Show());
+			TapThroughAnnouncements();
+			SetPoints(300);
+			RunUntil(() => Line("UpgradeGridItem(Clone)/BuyButton [", 2) == "button]", "the upgrades page");
+			Assert.Equal("\"FIRM HANDSHAKE\"", Line("UpgradeGridItem(Clone)/Title ", 1));
+			Assert.Equal("\"LOBBY BOOST\"", Line("UpgradeGridItem(Clone)/Title ", 2));
+
+			// 300 pays for either ($100, $250) but not both: buy all stops at the second.
+			long points = Points, earned = Earned;
+			Click("BuyAll/BuyAllButton");
+			Assert.Equal(points + (Earned - earned) - 100, Points);
+			Assert.Equal("\"Upgrades (1)\"", Line("UpgradesHeader ", 1));
+			Assert.Equal("\"LOBBY BOOST\"", Line("UpgradeGridItem(Clone)/Title ", 1));
+
+			SetPoints(250);
 			Click("BuyAll/BuyAllButton");
 			Assert.Equal("\"Upgrades (2)\"", Line("UpgradesHeader ", 1));
-			Assert.Equal("\"LOBBY SPEED\"", Line("UpgradeGridItem(Clone)/Title ", 1));
+			Assert.DoesNotContain("UpgradeGridItem", Show());
 			Assert.True(Points < 100);
 			Assert.Empty(Host.errors);
 		}
@@ -119,24 +118,28 @@ namespace Alvedex.Tests
 			Assert.StartsWith("ERROR: skill requires 1 points, but only 0 points", Assert.Single(Host.errors));
 		}
 
-		[Fact(Skip = ElectionHang)]
+		[Fact]
 		public void SpellCastsOnceThenWaitsOutItsTimeAndCooldown()
 		{
 			Start();
 			FinishTutorial();
 			WinElections(1);
+			// The candidate page lists the unlocked spells when it is built, as a session starts.
 			Restart();
 			Click("CandidateNav/Button");
+			Assert.Equal("button]", Line("SpellGridItem(Clone) [", 1));
 			Click("SpellGridItem(Clone)#1");
-			Assert.StartsWith("\"3", Line("SpellGridItem(Clone)/Timer ", 1));
+			Assert.Matches("^\"00:(30|29)\"$", Line("SpellGridItem(Clone)/Timer ", 1));
 			Assert.Equal("button, not interactable]", Line("SpellGridItem(Clone) [", 1));
 			Click("SpellGridItem(Clone)#1");
 			Assert.Equal("1", MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllValue("spell_cast_count_all").ToString());
 
 			RunUntil(() => !MonoBehaviourSingleton<SpellManager>.instance.IsSpellActive("default_1"), "the spell's end", 40f);
 			Host.Step(2);
-			Assert.StartsWith("\"4m", Line("SpellGridItem(Clone)/Timer ", 1));
+			Assert.Matches("^\"(05:00|04:59)\"$", Line("SpellGridItem(Clone)/Timer ", 1));
 			Assert.Equal("button, not interactable]", Line("SpellGridItem(Clone) [", 1));
+			Click("SpellGridItem(Clone)#1");
+			Assert.Equal("1", MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllValue("spell_cast_count_all").ToString());
 			Assert.Empty(Host.errors);
 		}
 
@@ -159,7 +162,7 @@ namespace Alvedex.Tests
 			Assert.Empty(Host.errors);
 		}
 
-		[Fact(Skip = ElectionHang)]
+		[Fact]
 		public void TrophyRewardIsClaimedOnce()
 		{
 			Start();
@@ -168,21 +171,26 @@ namespace Alvedex.Tests
 			Click("MoreDialog(Clone)/Trophies");
 			Assert.Equal("button, not interactable]", Line("TrophiesGridItem(Clone)/Claim [", 2));
 			Click("DialogFrame(Clone)/Close");
+			Click("CandidateNav/Button");
+			// The tutorial leaves the bar full: the first tap wins the election; taps count again once the next one is ready.
+			Click("CandidateDialog(Clone)/Candidate");
+			RunUntil(() => Show().Contains("CurrentSeat \"Mayor\""), "the next seat");
+			TapThroughAnnouncements();
 			for (int i = 0; i < 34; i++)
 			{
 				Click("CandidateDialog(Clone)/Candidate");
 			}
-			Host.RunFor(1.5f);
+			Click("MoreNav/Button");
 			Click("MoreDialog(Clone)/Trophies");
-			Assert.Equal("\"50 / 50\"", Line("TrophiesGridItem(Clone)/Progress ", 2));
-			Assert.Equal("button]", Line("TrophiesGridItem(Clone)/Claim [", 2));
+			RunUntil(() => Line("TrophiesGridItem(Clone)/Claim [", 2) == "button]", "the trophy's reward");
+			Assert.Equal("\"50 / 500\"", Line("TrophiesGridItem(Clone)/Progress ", 2));
 			Click("TrophiesGridItem(Clone)/Claim#2");
 			Assert.Equal("\"5\"", Line("TrophiesDialog/Premium/Amount ", 1));
 			Assert.Equal("button, not interactable]", Line("TrophiesGridItem(Clone)/Claim [", 2));
 			Assert.Empty(Host.errors);
 		}
 
-		[Fact(Skip = ElectionHang)]
+		[Fact]
 		public void MilestoneMedalShowsInTheInventory()
 		{
 			Start();
