@@ -300,5 +300,7 @@ public class CandidateProgressPanel : MonoBehaviour {
   }
 
   public void OnInfoClick( ) {
+    GameHelpDialog dialogScript = MonoBehaviourSingleton<DialogManager>.instance.StackDialog<GameHelpDialog>(true);
+    dialogScript.Populate("basics");
   }
 }

@@ -50,9 +50,16 @@ namespace Alvedex.Tests
 		}
 
 		[Fact]
-		public void HelpPagesWrapAroundBothWays()
+		public void HelpPagesWrapAroundBothWaysAndTheProgressInfoOpensTheBasics()
 		{
 			Start();
+			FinishTutorial();
+			Click("ProgressPanel/Info/InfoButton");
+			Assert.Equal("\"1 / 4\"", Line("GameHelpDialog/Pages/Page ", 1));
+			Assert.Equal("\"THE BASICS\"", Line("DialogFrame(Clone)/Title ", 1));
+			Click("DialogFrame(Clone)/Close");
+			Assert.DoesNotContain("GameHelpDialog", Show());
+
 			Click("GameNavigation/Help");
 			Assert.Equal("\"1 / 4\"", Line("GameHelpDialog/Pages/Page ", 1));
 			Assert.Equal("\"THE BASICS\"", Line("DialogFrame(Clone)/Title ", 1));

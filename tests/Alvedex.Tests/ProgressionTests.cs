@@ -115,6 +115,18 @@ namespace Alvedex.Tests
 			Click("FancyConfirmDialog/Accept");
 			Assert.Equal("\"0 / 3\"", Line("EndorsementSkillGridItem(Clone)/Level ", 1));
 			Assert.Equal("\"Endorsement points: 1/1\"", Line("EndorsementDialog/Points ", 1));
+
+			// Staffers: one per five bake sales, each paying the click bonus every second over the candidate.
+			Assert.DoesNotContain("PointsPanel/Staffers", Show());
+			Assert.Equal("\"Volunteer Corps\"", Line("EndorsementSkillGridItem(Clone)/Name ", 2));
+			Click("SkillUp#2");
+			Assert.Equal("\"2\"", Line("PointsPanel/Staffers/Label ", 1));
+			RunUntil(() => Show().Contains("FlyUps/UIFlyUp \"+$2\""), "the staffers' pay");
+			Click("EndorsementDialog/Reclaim");
+			Click("FancyConfirmDialog/Accept");
+			Host.Step(2);
+			Assert.DoesNotContain("PointsPanel/Staffers", Show());
+			Assert.DoesNotContain(Host.log, l => l.Contains("Missing sprite"));
 			Assert.StartsWith("ERROR: skill requires 1 points, but only 0 points", Assert.Single(Host.errors));
 		}
 
@@ -140,6 +152,7 @@ namespace Alvedex.Tests
 			Assert.Equal("button, not interactable]", Line("SpellGridItem(Clone) [", 1));
 			Click("SpellGridItem(Clone)#1");
 			Assert.Equal("1", MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllValue("spell_cast_count_all").ToString());
+			Assert.DoesNotContain(Host.log, l => l.Contains("Missing sprite"));
 			Assert.Empty(Host.errors);
 		}
 
@@ -187,6 +200,19 @@ namespace Alvedex.Tests
 			Click("TrophiesGridItem(Clone)/Claim#2");
 			Assert.Equal("\"5\"", Line("TrophiesDialog/Premium/Amount ", 1));
 			Assert.Equal("button, not interactable]", Line("TrophiesGridItem(Clone)/Claim [", 2));
+
+			// The last tier pays too, and the list keeps all three trophies while it waits.
+			Click("DialogFrame(Clone)/Close");
+			Click("CandidateNav/Button");
+			MonoBehaviourSingleton<UserManager>.instance.SetSavedStatValue("saved_all", "clicks", new BigInteger(499));
+			Click("CandidateDialog(Clone)/Candidate");
+			Click("MoreNav/Button");
+			Click("MoreDialog(Clone)/Trophies");
+			RunUntil(() => Line("TrophiesGridItem(Clone)/Claim [", 2) == "button]", "the last tier's reward");
+			Host.RunFor(1.5f);
+			Assert.NotNull(Line("TrophiesGridItem(Clone)/Claim [", 3));
+			Click("TrophiesGridItem(Clone)/Claim#2");
+			Assert.Equal("\"20\"", Line("TrophiesDialog/Premium/Amount ", 1));
 			Assert.Empty(Host.errors);
 		}
 

@@ -46,7 +46,7 @@ namespace UnityEngine
 				if (!s_Loaded.TryGetValue(placeholderKey, out placeholder))
 				{
 					placeholder = (Object)Activator.CreateInstance(type, true);
-					placeholder.name = key.Substring(key.LastIndexOf('/') + 1);
+					placeholder.name = Path.GetFileName(path.Replace('\\', '/').Trim('/'));
 					s_Loaded[placeholderKey] = placeholder;
 				}
 				return placeholder;
