@@ -123,6 +123,12 @@ public class AchievementManager : MonoBehaviourSingleton<AchievementManager>
 		//must be integer
 		int prestigeInt;
 		bool success = int.TryParse( prestige.ToString(), out prestigeInt );
+		// Past the int range the parse fails, yet the threshold is passed too.
+		if(!success && prestige > new BigInteger(int.MaxValue))
+		{
+			prestigeInt = int.MaxValue;
+			success = true;
+		}
 		
 		if(success)
 		{

@@ -965,8 +965,12 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
             }
         }
 
-        // Nothing is granted unless DisplayOfferWall stored an offer-wall shop item. Credits that
-        // arrive first are dequeued and skipped.
+        // Credits that arrive before DisplayOfferWall stored an offer-wall shop item, e.g. after a
+        // restart, are granted through the shop's offer-wall item.
+        if(this.m_offerWallShopConfig == null && MonoBehaviourSingleton<ShopManager>.instance.GetShopItemConfigs() != null)
+        {
+            this.m_offerWallShopConfig = MonoBehaviourSingleton<ShopManager>.instance.GetShopItemConfigs().Find(c => c.purchaseType == ShopItemPurchaseType.OfferWall);
+        }
         if(this.m_offerWallShopConfig != null && premiumCount > 0)
         {
             Dictionary<string, string> parms = new Dictionary<string, string>();
@@ -980,7 +984,7 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
                 this.m_offerWallShopConfig.resourceCost = 0;
                 RewardConfig resourceRewardConfig = new RewardConfig();
                 resourceRewardConfig.type = RewardType.Resource;
-                resourceRewardConfig.parameters = new Dictionary<string, object>() { { "resourceType", "Premium" }, { "resourceAmount", dict["credits"] } };
+                resourceRewardConfig.parameters = new Dictionary<string, object>() { { "resourceType", "Premium" }, { "resourceAmount", dict["credits"].ToString() } };
                 List<RewardConfig> rewards = new List<RewardConfig>();
                 rewards.Add(resourceRewardConfig);
                 this.m_offerWallShopConfig.rewards = rewards;

@@ -118,7 +118,7 @@ public class BaseDialog : MonoBehaviour
             if (rectTransform)
             {
                 if (isUnstacking) {
-                    LeanTween.move(rectTransform, Vector3.one / 2, TWEEN_TIME)
+                    LeanTween.move(rectTransform, Vector3.zero, TWEEN_TIME)
                         .setOnComplete(this.OnUnstacked).setEase(LeanTweenType.easeOutExpo).setUseEstimatedTime(true);
                 } else {
                     // Scale and open
@@ -157,9 +157,7 @@ public class BaseDialog : MonoBehaviour
                 LeanTween.move(rectTransform, new Vector3(-900f, 0, 0), TWEEN_TIME)
                     .setOnComplete(this.OnHidden).setEase(LeanTweenType.easeOutExpo).setUseEstimatedTime(true);
                 
-                // This fade does not use estimated time, unlike the others, so it follows the game
-                // time scale.
-                LeanTween.value(this.dialogRoot, this.UpdateCanvasGroupAlpha, 1f, 0f, TWEEN_TIME);
+                LeanTween.value(this.dialogRoot, this.UpdateCanvasGroupAlpha, 1f, 0f, TWEEN_TIME).setUseEstimatedTime(true);
             }
         } else {
             this.OnHidden();

@@ -331,9 +331,8 @@ public class BasicFTUE : BaseFTUE
     {
         get
         {
-            // Strictly greater, so the 16th click completes this step, while the dialog asks for
-            // 15.
-            return MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllValue("clicks") > TAP_CANDIDATE_COUNT;
+            // The click that reaches the count the dialog asks for completes this step.
+            return MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllValue("clicks") >= TAP_CANDIDATE_COUNT;
         }
     }
 

@@ -16,6 +16,7 @@ public class ButtonShimmer : MonoBehaviour {
 	
 	private float m_lastShimmer;
 	private bool m_initialized = false;
+	private Coroutine m_initializeCoroutine;
 
 	/// <summary>
 	/// Runs on every enable, restarting the shimmer cycle from the current whole second, but builds
@@ -51,8 +52,8 @@ public class ButtonShimmer : MonoBehaviour {
 	}
 
 	public void OnEnable() {
-		StopCoroutine("Initialize");
-		StartCoroutine(Initialize());
+		if(m_initializeCoroutine != null) StopCoroutine(m_initializeCoroutine);
+		m_initializeCoroutine = StartCoroutine(Initialize());
 	}
 
 	public void Update () {

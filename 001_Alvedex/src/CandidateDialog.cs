@@ -110,8 +110,11 @@ public class CandidateDialog : BaseDialog
 
     private void OnDestroy()
     {
-        // This clears the static even when a different dialog is the instance.
-        instance = null;
+        // A destroyed duplicate leaves the first dialog as the instance.
+        if (instance == this)
+        {
+            instance = null;
+        }
 
         IdleManager.instance.onStaffersClickCallbacks -= OnStaffersClick;
         CandidateManager.instance.onCandidateElectedCallbacks -= StartCandidateElectedSequence;

@@ -134,6 +134,10 @@ public class DialogGrid : MonoBehaviour {
 		DialogGridItem[] gridItems = gridLayoutGroup.gameObject.GetComponentsInChildren<DialogGridItem>(true);
 		foreach(DialogGridItem gridItem in gridItems) {
 			if(!gridItem.gameObject.activeInHierarchy) gridItem.gameObject.SetActive(true);
+			// Undoes DisableOffScreenDialogs too.
+			foreach(Graphic g in gridItem.GetComponentsInChildren<Graphic>()) {
+				g.enabled = true;
+			}
 		}
 	}
 }

@@ -364,8 +364,8 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
         {
             foreach (BaseDialog currDialog in m_dialogStack)
             {
-                // The exception dialog is only skipped in this loop; it is still removed from the
-                // stack list below.
+                // The exception dialog is kept alive, though it is still removed from the stack
+                // list below.
                 if (currDialog != exception)
                 {
                     try
@@ -385,8 +385,14 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
             m_dialogStack.Clear();
         }
 
-        // Destroy objects.
-        m_dialogContainer.DestroyChildren();
+        // Destroy objects, all but the exception dialog.
+        foreach (Transform child in m_dialogContainer.transform)
+        {
+            if (exception == null || child.gameObject != exception.dialogRoot)
+            {
+                Destroy(child.gameObject);
+            }
+        }
     }
 
     // UI function.

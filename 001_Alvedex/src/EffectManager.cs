@@ -132,7 +132,8 @@ public class EffectManager : MonoBehaviourSingleton<EffectManager> {
     public void RemoveEffect(BaseEffect effect) {
         if (effect != null) {
             appliedEffects.Remove(effect);
-            if (!string.IsNullOrEmpty(effect.id)) {
+            // Only the effect stored under the id leaves the id index; a duplicate never entered it.
+            if (!string.IsNullOrEmpty(effect.id) && GetEffectById(effect.id) == effect) {
                 appliedEffectsById.Remove(effect.id);
             }
 

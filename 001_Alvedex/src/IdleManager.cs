@@ -86,9 +86,9 @@ public class IdleManager : MonoBehaviourSingleton<IdleManager>
     {
         if(initialized && !paused && GameManager.IsReady())
         {
-            // The first ready update after Initialize or Unpause handles the gap as offline time
-            // instead of idle time.
-            if(processOfflineNextUpdate)
+            // The first ready update after Initialize or Unpause, once the server time is known,
+            // handles the gap as offline time instead of idle time.
+            if(processOfflineNextUpdate && TimeManager.instance.serverTime > 0)
             {
                 // Before the basic FTUE is finished, time away earns nothing. The timer is moved
                 // to now so that this time is never credited later.

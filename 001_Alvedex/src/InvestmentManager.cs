@@ -79,13 +79,13 @@ public class InvestmentManager : MonoBehaviourSingleton<InvestmentManager>
 			Debug.LogWarning("Unable to load config, unsupported game mode: " + gameManager.gameMode, gameObject);
 		}
 
-		// When no config was loaded, this logs and yields, but execution carries on afterwards,
-		// and the loop over config.investments then dereferences null.
+		// When no config was loaded, this logs and ends, so the loop over config.investments
+		// never sees null.
 		if (config == null)
 		{
 			Debug.LogError("Unable to load investment config.");
 			StopAllCoroutines();
-			yield return null;
+			yield break;
 		}
 		yield return null;
 
@@ -147,8 +147,8 @@ public class InvestmentManager : MonoBehaviourSingleton<InvestmentManager>
 					String fileName = costCoefficientsBaseFileName + "_" + fileNumber;
 
 					// Multi-file batches are read from a subfolder named after the base file. A
-					// missing batch is logged and skipped, which shifts every later coefficient to
-					// a lower index.
+					// missing batch is logged and its entries are left null, so later coefficients
+					// keep their index and the missing ones are calculated when asked for.
 					List<BigInteger> batch = configManager.GetConfig<List<BigInteger>>("config/" + costCoefficientsBaseFileName, fileName, false);
 					if (batch != null)
 					{
@@ -157,6 +157,7 @@ public class InvestmentManager : MonoBehaviourSingleton<InvestmentManager>
 					else
 					{
 						Debug.LogError("unable to load cost coefficient config file " + fileName);
+						costCoefficients.AddRange(new BigInteger[config.investmentCostCoefficientsPerFile]);
 					}
 
 					yield return null;

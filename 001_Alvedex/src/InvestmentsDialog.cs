@@ -38,9 +38,11 @@ public class InvestmentsDialog : BaseDialog, IEnumeratorPopulate
 
     void OnDestroy()
     {
-        // Clears the static field even when this object is a duplicate that never set it, so it
-        // can end up null while the first instance is still alive.
-        instance = null;
+        // A destroyed duplicate leaves the first instance in the static field.
+        if (instance == this)
+        {
+            instance = null;
+        }
         childGridItems.Clear();
     }
 

@@ -698,9 +698,9 @@ public class KongregateManager : MonoBehaviourSingleton<KongregateManager>
 	public string GetSessionId()
 	{ 
 		// This value is returned before initialization or when the API or its analytics is
-		// missing.
+		// missing. Initialize reads it too, before initialized is set.
 		string sessionId = "n/a";
-		if (initialized)
+		if (initialized || initializing)
 		{
 			KongregateAPI api = KongregateAPI.GetAPI();
 			if (api != null && api.Analytics != null)

@@ -20,7 +20,8 @@ public class ObjectPoolManager : MonoBehaviourSingleton< ObjectPoolManager >
         public GameObject gameObject;
         public string key;
         /// <summary>
-        /// A null gameObject reads as inactive, and setting the value on it does nothing.
+        /// A null gameObject reads as inactive, and setting the value on it does nothing. An object
+        /// in use under an inactive parent still reads as active.
         /// </summary>
         public bool active
         {
@@ -28,7 +29,7 @@ public class ObjectPoolManager : MonoBehaviourSingleton< ObjectPoolManager >
             {
                 if( gameObject != null )
                 {
-                    return gameObject.activeInHierarchy;
+                    return gameObject.activeSelf;
                 }else
                 {
                     return false;
@@ -392,7 +393,10 @@ public class ObjectPoolManager : MonoBehaviourSingleton< ObjectPoolManager >
     public GameObject CameraPreLoad( string prefabPath )
     {
         GameObject go = AssetBundleManager.Instantiate( prefabPath );
-        CameraPreLoad( go );
+        if( go != null )
+        {
+            CameraPreLoad( go );
+        }
         return go;
     }
 
@@ -439,6 +443,9 @@ public class ObjectPoolManager : MonoBehaviourSingleton< ObjectPoolManager >
 
     void OnSceneLoaded( Scene scene, LoadSceneMode mode )
     {
+        // Every object is released here, so a delayed release still waiting would later take back
+        // an object that a new owner got from the pool.
+        StopAllCoroutines();
         DeactivateAllObjects();
     }
 }

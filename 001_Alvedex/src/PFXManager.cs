@@ -90,9 +90,8 @@ public class PFXManager : MonoBehaviourSingleton< PFXManager >
                 // Only the root system's duration is kept; longer child systems or lifetimes can
                 // be cut off at release.
                 entry.duration = prefabParticleSystem.duration;
-                // Add throws on a duplicate name in the config, which ends the loop for the
-                // remaining items.
-                m_pfxList.Add( entry.name, entry );
+                // A duplicate name in the config replaces the earlier entry.
+                m_pfxList[ entry.name ] = entry;
             }
         }
     }

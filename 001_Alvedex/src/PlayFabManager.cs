@@ -275,6 +275,8 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
                 isLoginRequestPending = true;
                 authContext = AuthContext.CustomId;
                 this.customId = customId;
+                // playFabId is cleared first because the wait below treats it as "no answer yet".
+                playFabId = null;
                 SetDirty();
 
                 loginAttempt = 0;
@@ -304,8 +306,7 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
                     }, OnLoginResult, OnLoginError);
 
                     // Completion is detected only by playFabId becoming non-empty or an error
-                    // arriving. Nothing clears playFabId here, so this relies on it being empty
-                    // beforehand, as Reset leaves it.
+                    // arriving.
                     while(string.IsNullOrEmpty(playFabId) && loginError == null)
                     {
                         yield return null;
@@ -319,10 +320,11 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
             else
             {
                 Debug.LogError("Login request is already pending.");
-                // This stops every coroutine on this object, including other requests in flight.
-                // Their pending flags stay set until Reset.
-                StopAllCoroutines();
-                yield return null;
+                // The caller waits for the pending request and reads its result.
+                while(isLoginRequestPending)
+                {
+                    yield return null;
+                }
             }
         }
         else
@@ -347,6 +349,7 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
             {
                 isLoginRequestPending = true;
                 authContext = AuthContext.Kongregate;
+                playFabId = null;
 
                 loginAttempt = 0;
                 do
@@ -384,8 +387,11 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
             else
             {
                 Debug.LogError("Login request is already pending.");
-                StopAllCoroutines();
-                yield return null;
+                // The caller waits for the pending request and reads its result.
+                while(isLoginRequestPending)
+                {
+                    yield return null;
+                }
             }
         }
         else
@@ -492,8 +498,11 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
             else
             {
                 Debug.LogError("Link request is already pending.");
-                StopAllCoroutines();
-                yield return null;
+                // The caller waits for the pending request and reads its result.
+                while(isLinkRequestPending)
+                {
+                    yield return null;
+                }
             }
         }
         else
@@ -570,8 +579,11 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
             else
             {
                 Debug.LogError("Unlink request is already pending.");
-                StopAllCoroutines();
-                yield return null;
+                // The caller waits for the pending request and reads its result.
+                while(isUnlinkRequestPending)
+                {
+                    yield return null;
+                }
             }
         }
         else
@@ -612,6 +624,8 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
         if(!isGetTitleDataRequestPending)
         {
             isGetTitleDataRequestPending = true;
+            // titleData is cleared first because the wait below treats null as "no answer yet".
+            titleData = null;
 
             getTitleDataAttempt = 0;
             do
@@ -627,8 +641,6 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
 
                 PlayFabClientAPI.GetTitleData(new GetTitleDataRequest{}, OnGetTitleDataResult, OnGetTitleDataError);
 
-                // The wait relies on titleData being null beforehand. After a login has filled it,
-                // this wait ends at once and later attempts are not awaited.
                 while(titleData == null && getTitleDataError == null)
                 {
                     yield return null;
@@ -642,8 +654,11 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
         else
         {
             Debug.LogError("Get cloud script url request is already pending.");
-            StopAllCoroutines();
-            yield return null;
+            // The caller waits for the pending request and reads its result.
+            while(isGetTitleDataRequestPending)
+            {
+                yield return null;
+            }
         }
     }
 
@@ -701,7 +716,7 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
             if(!isGetServerTimeRequestPending)
             {
                 isGetServerTimeRequestPending = true;
-                // serverTime is zeroed first because the wait below treats 0 as "no answer yet".
+                // serverTime is zeroed first, so a request that brings no time leaves 0.
                 serverTime = 0;
                 SetDirty();
 
@@ -717,11 +732,12 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
                         yield return new WaitForSeconds(GetRetryAttemptWaitPeriod(getServerTimeAttempt));
                     }
 
-                    ExecuteCloudScript("getServerTime", null, OnGetServerTimeResult, OnGetServerTimeError);
+                    bool answered = false;
+                    ExecuteCloudScript("getServerTime", null, result => { answered = true; OnGetServerTimeResult(result); }, OnGetServerTimeError);
 
-                    // The cloud function must return a non-zero serverTime. A missing or zero
-                    // value sets no error, so this wait keeps going.
-                    while(serverTime == 0 && getServerTimeError == null)
+                    // An answer without a non-zero serverTime also ends the wait, with no error;
+                    // serverTime then stays 0.
+                    while(!answered && getServerTimeError == null)
                     {
                         yield return null;
                     }
@@ -734,8 +750,11 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
             else
             {
                 Debug.LogError("Get server time request is already pending.");
-                StopAllCoroutines();
-                yield return null;
+                // The caller waits for the pending request and reads its result.
+                while(isGetServerTimeRequestPending)
+                {
+                    yield return null;
+                }
             }
         }
         else
@@ -780,6 +799,8 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
             if(!isGetUserDataRequestPending)
             {
                 isGetUserDataRequestPending = true;
+                // userData is cleared first because the wait below treats null as "no answer yet".
+                userData = null;
 
                 getUserDataAttempt = 0;
                 do
@@ -795,8 +816,6 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
 
                     PlayFabClientAPI.GetUserData(new GetUserDataRequest{}, OnGetUserDataResult, OnGetUserDataError);
 
-                    // As with title data, a login has already filled userData, and that makes this
-                    // wait end at once.
                     while(userData == null && getUserDataError == null)
                     {
                         yield return null;
@@ -810,8 +829,11 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
             else
             {
                 Debug.LogError("Get user data request is already pending.");
-                StopAllCoroutines();
-                yield return null;
+                // The caller waits for the pending request and reads its result.
+                while(isGetUserDataRequestPending)
+                {
+                    yield return null;
+                }
             }
         }
         else
@@ -868,7 +890,8 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
         {
             PlayFabClientAPI.WritePlayerEvent(new WriteClientPlayerEventRequest{
                 EventName = eventName,
-                Timestamp = timestamp,
+                // A default timestamp is left unset, so the server stamps the event.
+                Timestamp = timestamp == new System.DateTime() ? (System.DateTime?)null : timestamp,
                 Body = body
             }, OnWritePlayerEventResult, OnWritePlayerEventError);
         }
@@ -936,8 +959,11 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
             else
             {
                 Debug.LogError("Update user data request is already pending.");
-                StopAllCoroutines();
-                yield return null;
+                // The caller waits for the pending request and reads its result.
+                while(isUpdateUserDataRequestPending)
+                {
+                    yield return null;
+                }
             }
         }
         else

@@ -32,14 +32,11 @@ public class SelectCandidateGridItem : MonoBehaviour
         {
             candidateIcon.sprite = MonoBehaviourSingleton<SpriteManager>.instance.GetCandidateIcon(config.gender);
 
-            // Conservative candidates are mirrored on Y so they face the other way. Nothing resets
-            // the rotation, so reusing this item for a liberal candidate keeps the flip.
-            if (config.alignment == "conservative")
-            {
-                Vector3 euler = candidateIcon.transform.eulerAngles;
-                euler.y = 180;
-                candidateIcon.transform.eulerAngles = euler;
-            }
+            // Conservative candidates are mirrored on Y so they face the other way; others are
+            // turned back, so a reused item loses the flip.
+            Vector3 euler = candidateIcon.transform.eulerAngles;
+            euler.y = (config.alignment == "conservative") ? 180 : 0;
+            candidateIcon.transform.eulerAngles = euler;
         }
 
         if(buttonImage != null)

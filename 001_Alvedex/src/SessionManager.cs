@@ -303,6 +303,9 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 	{
 		this.initialized = false;
 		this.initializing = false;
+		// A save or reset cut off by the stop below is over.
+		this.m_savingUser = false;
+		this.resettingUser = false;
 		base.StopAllCoroutines();
 		MonoBehaviourSingleton<KongregateManager>.instance.StopAllCoroutines();
 		MonoBehaviourSingleton<PlayFabManager>.instance.StopAllCoroutines();
@@ -557,7 +560,8 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 
 	private IEnumerator SaveUserImmediatelyInternal(UnityAction successCallback = null, bool forceSave = false)
 	{
-		if (this.initialized)
+		// LoadUser saves a new user while Initialize is still running.
+		if (this.initialized || this.initializing)
 		{
 			if (forceSave || GameManager.IsReady())
 			{
@@ -593,6 +597,8 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 							yield return MonoBehaviourSingleton<PlayFabManager>.instance.StartCoroutine(MonoBehaviourSingleton<PlayFabManager>.instance.UpdateUserData(packedUser));
 							if (MonoBehaviourSingleton<PlayFabManager>.instance.updateUserDataError != null)
 							{
+								// The error handler may stop this coroutine, so the save ends here.
+								this.m_savingUser = false;
 								yield return base.StartCoroutine(this.HandlePlayFabError(MonoBehaviourSingleton<PlayFabManager>.instance.updateUserDataError));
 							}
 							else if (successCallback != null)
@@ -602,9 +608,19 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 							this.m_savingUser = false;
 							this.ScheduleLocalNotifications();
 						}
-						else
+						else if (successCallback == null)
 						{
 							this.SaveUser();
+						}
+						else
+						{
+							// A caller that waits for its callback gets this save once the pending
+							// update is done.
+							while (MonoBehaviourSingleton<PlayFabManager>.instance.isUpdateUserDataRequestPending)
+							{
+								yield return null;
+							}
+							yield return base.StartCoroutine(this.SaveUserImmediatelyInternal(successCallback, forceSave));
 						}
 					}
 					else

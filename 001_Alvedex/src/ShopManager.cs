@@ -45,14 +45,13 @@ public class ShopManager : MonoBehaviourSingleton<ShopManager>
             Debug.LogWarning("Unable to load config, unsupported game mode: " + GameManager.instance.gameMode.ToString(), gameObject);
 		}
 
-		// StopAllCoroutines only stops coroutines started on this component. A caller that wraps
-		// this in its own StartCoroutine keeps going, so with a null config the loop below throws
-		// on config.items.
+		// StopAllCoroutines only stops coroutines started on this component, so the preload also
+		// ends here for a caller that wraps this in its own StartCoroutine.
 		if (config == null)
 		{
             Debug.LogError("Unable to load shop config.");
 			StopAllCoroutines();
-			yield return null;
+			yield break;
         }
         yield return null;
 

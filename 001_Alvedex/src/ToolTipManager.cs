@@ -12,6 +12,7 @@ public class ToolTipManager : MonoBehaviourSingleton<ToolTipManager>
     public GameObject toolTipWindowPrefab;
     private ToolTipWindow m_toolTipWindow;
     private bool m_isHiding = false;
+    private Coroutine m_showToolTipCoroutine;
 
     void Awake()
     {
@@ -58,8 +59,11 @@ public class ToolTipManager : MonoBehaviourSingleton<ToolTipManager>
     public void ShowToolTip(GameObject sourceGO, string tooltip, ToolTipAlignment alignment)
     {
         // Cancels a pending show so only the latest request positions the window.
-        StopCoroutine("InternalShowToolTip");
-        StartCoroutine(InternalShowToolTip(sourceGO, tooltip, alignment));
+        if (m_showToolTipCoroutine != null)
+        {
+            StopCoroutine(m_showToolTipCoroutine);
+        }
+        m_showToolTipCoroutine = StartCoroutine(InternalShowToolTip(sourceGO, tooltip, alignment));
     }
 
     private IEnumerator InternalShowToolTip(GameObject sourceGO, string tooltip, ToolTipAlignment alignment)

@@ -85,10 +85,10 @@ public class UpgradeManager : MonoBehaviourSingleton<UpgradeManager>
         if (config == null)
         {
             Debug.LogError("Unable to load upgrade config.");
-            // Stops the manager's other coroutines, but this one yields and then goes on, so a
-            // null config still reaches the loop below.
+            // Stops the manager's other coroutines, and this one ends here too, so a null config
+            // never reaches the loop below.
             StopAllCoroutines();
-            yield return null;
+            yield break;
         }
 
         // Delay 1 frame.

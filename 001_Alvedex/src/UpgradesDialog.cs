@@ -75,8 +75,10 @@ public class UpgradesDialog : BaseDialog, IEnumeratorPopulate {
     }
 
     void OnDestroy() {
-        // Clears the static instance unconditionally, even when a duplicate is destroyed.
-        instance = null;
+        // A destroyed duplicate leaves the first dialog as the instance.
+        if(instance == this) {
+            instance = null;
+        }
         MonoBehaviourSingleton<UpgradeManager>.instance.upgradePurchasedCallbacks -= OnPurchaseUpgradeSuccess;
         MonoBehaviourSingleton<CandidateManager>.instance.onAlignmentUpdatedCallbacks -= OnAlignmentUpdated;
         MonoBehaviourSingleton<EndorsementManager>.instance.skillUpdatedCallbacks -= OnSkillUpdated;
@@ -88,8 +90,8 @@ public class UpgradesDialog : BaseDialog, IEnumeratorPopulate {
     }
 
     public IEnumerator Populate() {
-        // The wait ends as soon as either manager is initialized, not only when both are.
-        while(!MonoBehaviourSingleton<UpgradeManager>.instance.initialized &&
+        // The wait ends only when both managers are initialized.
+        while(!MonoBehaviourSingleton<UpgradeManager>.instance.initialized ||
               !MonoBehaviourSingleton<EndorsementManager>.instance.initialized) {
             yield return null;
         }
@@ -297,7 +299,7 @@ public class UpgradesDialog : BaseDialog, IEnumeratorPopulate {
                 }
             }
             else {
-                GameObject.Destroy(upgradeItem);
+                GameObject.Destroy(upgradeItem.gameObject);
             }
         }
 

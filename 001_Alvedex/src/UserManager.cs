@@ -204,6 +204,11 @@ public class UserManager : MonoBehaviourSingleton<UserManager>
 		// The value is cloned before storing, so later changes to the caller's instance do not
 		// alter the saved stat.
 		SavedStatModel savedStatModel = GetSavedStat(statName, true);
+		// As in ModifySavedStat, nothing is stored without a user.
+		if (savedStatModel == null)
+		{
+			return;
+		}
 		value = value.Clone();
 		switch (statType)
 		{

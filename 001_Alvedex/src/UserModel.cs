@@ -44,7 +44,7 @@ public class UserModel : BaseModel, System.ICloneable
 				// Blacklisted stats are removed on every load, so they never survive a round-trip.
 				userModel = Prune(userModel);
 			}
-			catch (JsonSerializationException jse)
+			catch (JsonException jse)
 			{
 				UnityEngine.Debug.LogException(jse);
 			}

@@ -385,7 +385,7 @@ namespace PlayFab
 
 		public WriteEventResponse WritePlayerEvent(WriteClientPlayerEventRequest request)
 		{
-			DateTime timestamp = request.Timestamp.HasValue && request.Timestamp.Value != default(DateTime) ? request.Timestamp.Value : DateTime.UtcNow;
+			DateTime timestamp = request.Timestamp ?? DateTime.UtcNow;
 			Debug.Log("PlayFab server: player " + loggedInId + " event " + request.EventName + " at " + timestamp.ToString("o") + " " + JsonConvert.SerializeObject(request.Body));
 			return new WriteEventResponse();
 		}

@@ -2,7 +2,8 @@
 // SupersonicError, SupersonicPlacement). Once initialized a rewarded video is always available: showing it opens
 // it, plays it for a second, rewards the player and closes it, each as SupersonicEvents on a later frame; unless a
 // test's own call has set Supersonic.testVideosClosedEarly, then the player closes it before the end, unrewarded.
-// The offerwall opens and closes again with no credits earned.
+// The offerwall opens and closes again with no credits earned; a test's own call may set
+// Supersonic.testOfferwallCredits, which the next credits poll then reports as earned.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,6 +12,9 @@ public class Supersonic
 {
 	// Off unless a test sets it: then rewarded videos close before their end, with no reward.
 	public static bool testVideosClosedEarly;
+
+	// Zero unless a test sets it: then the next getOfferwallCredits reports these credits once.
+	public static int testOfferwallCredits;
 
 	private static SupersonicAgent s_agent;
 
@@ -112,10 +116,21 @@ public class SupersonicAgent
 		});
 	}
 
-	// No offer is ever completed here, so there are never credits to report.
+	// No offer is ever completed here, so there are no credits to report unless a test has set some.
 	public void getOfferwallCredits()
 	{
-		Debug.Log("Supersonic offerwall credits: none");
+		long credits = Supersonic.testOfferwallCredits;
+		Supersonic.testOfferwallCredits = 0;
+		if (credits <= 0)
+		{
+			Debug.Log("Supersonic offerwall credits: none");
+			return;
+		}
+		// As the SDK's JSON reports them: numbers, with the total earned so far.
+		PluginLoop.Later(() => SupersonicEvents.RaiseOfferwallAdCredited(new Dictionary<string, object>
+		{
+			{ "credits", credits }, { "totalCredits", credits }, { "totalCreditsFlag", false }
+		}));
 	}
 
 	public void onPause()
@@ -206,12 +221,12 @@ public static class SupersonicEvents
 	public static event Action<SupersonicPlacement> onRewardedVideoAdRewardedEvent;
 	public static event Action<SupersonicError> onRewardedVideoShowFailEvent;
 	public static event Action<SupersonicError> onOfferwallShowFailEvent;
-	// Initialization always succeeds and no offer earns credits here, so these never fire.
+	public static event Action<Dictionary<string, object>> onOfferwallAdCreditedEvent;
+	// Initialization and credit polls always succeed here, so these never fire.
 #pragma warning disable 0067
 	public static event Action<SupersonicError> onRewardedVideoInitFailEvent;
 	public static event Action<SupersonicError> onOfferwallInitFailEvent;
 	public static event Action<SupersonicError> onGetOfferwallCreditsFailEvent;
-	public static event Action<Dictionary<string, object>> onOfferwallAdCreditedEvent;
 #pragma warning restore 0067
 
 	internal static void RaiseRewardedVideoInitSuccess() => onRewardedVideoInitSuccessEvent?.Invoke();
@@ -226,4 +241,5 @@ public static class SupersonicEvents
 	internal static void RaiseRewardedVideoAdRewarded(SupersonicPlacement placement) => onRewardedVideoAdRewardedEvent?.Invoke(placement);
 	internal static void RaiseRewardedVideoShowFail(SupersonicError error) => onRewardedVideoShowFailEvent?.Invoke(error);
 	internal static void RaiseOfferwallShowFail(SupersonicError error) => onOfferwallShowFailEvent?.Invoke(error);
+	internal static void RaiseOfferwallAdCredited(Dictionary<string, object> credits) => onOfferwallAdCreditedEvent?.Invoke(credits);
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,6 +9,9 @@ namespace Alvedex.Tests
 		[Fact]
 		public void NewPlayerGetsTheStartMenuThenTheMainScreen()
 		{
+			Boot();
+			// The new player is saved on the server at once.
+			Assert.Contains("\"resources\"", File.ReadAllText(Path.Combine(dataPath, "playfab_server.json")));
 			Start();
 			string screen = Show();
 			Assert.Contains("PointsPanel/Points \"$", screen);

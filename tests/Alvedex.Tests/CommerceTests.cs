@@ -29,6 +29,8 @@ namespace Alvedex.Tests
 			Assert.True(Resource("Premium").IsZero);
 			Assert.True(Resource("Points") > points);
 			RunUntil(() => Host.log.Exists(l => l.Contains("event player_purchased_shop_item")), "the PlayFab event");
+			// An event sent with no time of its own gets the server's.
+			Assert.Contains(Host.log, l => l.Contains("event player_purchased_shop_item at " + System.DateTime.UtcNow.Year));
 			Assert.Empty(Host.errors);
 		}
 
@@ -89,6 +91,19 @@ namespace Alvedex.Tests
 		}
 
 		[Fact]
+		public void OfferwallCreditsPolledBeforeTheWallIsOpenedArePaid()
+		{
+			// Credits earned in an earlier session reach the first poll of this one.
+			Supersonic.testOfferwallCredits = 7;
+			Start();
+			RunUntil(() => Show().Contains("FancyAlertDialog/Message/Text"), "the credits alert");
+			Click("FancyAlertDialog/Close");
+			Assert.Equal(new BigInteger(7), Resource("Premium"));
+			RunUntil(() => Host.log.Exists(l => l.Contains("event player_credited_offerwall")), "the PlayFab event");
+			Assert.Empty(Host.errors);
+		}
+
+		[Fact]
 		public void WelcomeBackPaysIdleEarningsAndAnAdDoublesThem()
 		{
 			Start();
@@ -134,6 +149,16 @@ namespace Alvedex.Tests
 			Start();
 			TapThroughAnnouncements();
 			BuyInvestment(1, 3);
+			// A save asked for while another is sent waits for it, then runs and calls back; a second
+			// title data request meanwhile waits too and stops neither.
+			bool saved = false;
+			MonoBehaviourSingleton<SessionManager>.instance.SaveUserImmediately();
+			MonoBehaviourSingleton<SessionManager>.instance.SaveUserImmediately(() => saved = true, true);
+			PlayFabManager.instance.StartCoroutine(PlayFabManager.instance.GetTitleData());
+			PlayFabManager.instance.StartCoroutine(PlayFabManager.instance.GetTitleData());
+			RunUntil(() => saved && !MonoBehaviourSingleton<SessionManager>.instance.savingUser && !PlayFabManager.instance.isGetTitleDataRequestPending, "the saves");
+			Assert.StartsWith("ERROR: Get cloud script url request is already pending.", Assert.Single(Host.errors));
+			Host.errors.Clear();
 			Restart();
 			Assert.Equal("\"3\"", Line("InvestmentGridItem(Clone)/Amount ", 1));
 			Assert.Empty(Host.errors);

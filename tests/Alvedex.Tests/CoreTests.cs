@@ -49,7 +49,7 @@ namespace Alvedex.Tests
 			RunUntil(() => Line("Election/Goal ", 1) == "\"$300\"", "the next election");
 			Click("CandidateDialog(Clone)/Candidate");
 			Assert.Contains("FlyUps/UIFlyUp \"+$1\"", Show());
-			Assert.Equal("17", MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllValue("clicks").ToString());
+			Assert.Equal("16", MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllValue("clicks").ToString());
 
 			Assert.Equal(0, MonoBehaviourSingleton<ItemManager>.instance.GetItemCount("item_campaign_medal"));
 			for (string goal = "\"$300\""; goal != "\"$2,700\""; goal = Line("Election/Goal ", 1))

@@ -52,7 +52,8 @@ namespace Alvedex.Tests
 		/// <summary>
 		/// Plays the basic tutorial through after Start(), as a player does what it asks: taps through its
 		/// messages, buys 10 of the first lobby and 5 of the second, opens the candidate page, picks the first
-		/// candidate and confirms, taps the candidate 16 times and taps through the wrap-up (about a minute).
+		/// candidate and confirms, taps the candidate the 15 times it asks for and taps through the wrap-up
+		/// (about a minute).
 		/// </summary>
 		protected void FinishTutorial()
 		{
@@ -66,7 +67,7 @@ namespace Alvedex.Tests
 			RunUntil(() => Show().Contains("FancyConfirmDialog/Accept [button]"), "the alignment confirm");
 			Click("FancyConfirmDialog/Accept");
 			TapThroughAnnouncements();
-			for (int i = 0; i < 16; i++)
+			for (int i = 0; i < 15; i++)
 			{
 				Click("CandidateDialog(Clone)/Candidate");
 			}

@@ -189,7 +189,7 @@ namespace Alvedex.Tests
 			Click("CandidateDialog(Clone)/Candidate");
 			RunUntil(() => Show().Contains("CurrentSeat \"Mayor\""), "the next seat");
 			TapThroughAnnouncements();
-			for (int i = 0; i < 34; i++)
+			for (int i = 0; i < 35; i++)
 			{
 				Click("CandidateDialog(Clone)/Candidate");
 			}

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +20,23 @@ namespace Alvedex.Tests
 			Assert.Equal(new BigInteger(1024), MathBigInteger.Pow(new BigInteger(2), 10));
 			Assert.Equal(new BigInteger(1), MathBigInteger.Pow(new BigInteger(7), 0));
 			Assert.Equal(new BigInteger(2), MathBigInteger.Pow(1.5f, 2));
+			// Fewer places than the leading group's digits still show the whole group.
+			Assert.Equal("123M", new BigInteger(123456789).Abbreviate(0));
+			Assert.Equal("12M", new BigInteger(12345678).Abbreviate(1));
+			// A negative base keeps its sign on odd powers only.
+			Assert.Equal(new BigInteger(-1), MathBigInteger.Pow(-1.5f, 1));
+			Assert.Equal(new BigInteger(2), MathBigInteger.Pow(-1.5f, 2));
+			// A device that writes 1,5 reads the base the same.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Assert.Equal(new BigInteger(2), MathBigInteger.Pow(1.5f, 2));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
@@ -29,6 +48,41 @@ namespace Alvedex.Tests
 			Assert.Null(ConfigManager.instance.GetConfig<GameConfig>("config", "no_such_config", true));
 			Assert.False(EnvironmentManager.instance.GetConfigValue("EnableAssetBundles").AsBool);
 			Assert.True(EnvironmentManager.instance.GetConfigValue("MNC") == null);
+		}
+
+		[Fact]
+		public void MissingOrBadConfigValuesAndACorruptSaveReadAsEmpty()
+		{
+			Start();
+			Assert.Equal(0, DictParserUtil.ParseInt(new Dictionary<string, object> { { "int", "many" } }));
+			Assert.False(DictParserUtil.ParseBool(new Dictionary<string, object>()));
+			Assert.Equal(0, DictParserUtil.ParseDate(new Dictionary<string, object> { { "date", "someday" } }));
+			Assert.Equal(3, Host.errors.Count);
+			RewardConfig reward = new RewardConfig { type = RewardType.Resource, parameters = new Dictionary<string, object> { { "resourceType", "Premium" } } };
+			Assert.Equal("+ Premium", RewardHelper.SummarizeReward(reward));
+			Assert.Null(UserModel.Deserialize("{\"resources\": {\"Points\": \"12"));
+		}
+
+		[Fact]
+		public void AnEffectSharingAnotherOnesIdLeavesItFindableWhenRemoved()
+		{
+			Start();
+			EffectConfig config = new EffectConfig { effectType = "InvestmentDisplayPerSecondEffect", effectOptions = new Dictionary<string, object>() };
+			List<BaseEffect> effects = EffectManager.instance.ApplyEffects(new List<EffectConfig> { config, config }, "test");
+			EffectManager.instance.RemoveEffect(effects[1]);
+			Assert.Same(effects[0], EffectManager.instance.GetEffectById("test-InvestmentDisplayPerSecondEffect"));
+		}
+
+		[Fact]
+		public void APooledObjectInUseUnderAnInactiveParentIsNotHandedOutAgain()
+		{
+			Start();
+			GameObject template = new GameObject("PooledThing");
+			GameObject first = ObjectPoolManager.instance.Get(template);
+			GameObject hidden = new GameObject("HiddenParent");
+			hidden.SetActive(false);
+			first.transform.SetParent(hidden.transform);
+			Assert.NotSame(first, ObjectPoolManager.instance.Get(template));
 		}
 	}
 }

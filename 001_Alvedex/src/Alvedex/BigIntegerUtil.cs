@@ -86,7 +86,8 @@ namespace Alvedex
                 // 8 digits, giving 2, and with 4 places shown the text becomes "12.34M".
                 int num = text2.Length % 3;
                 num = ((num != 0) ? num : 3);
-                for (int i = 0; i < placesToShow; i++)
+                // The leading group is always shown whole, even when placesToShow is smaller.
+                for (int i = 0; i < placesToShow || i < num; i++)
                 {
                     if (i >= text2.Length)
                     {
@@ -94,9 +95,11 @@ namespace Alvedex
                     }
                     text += text2[i];
                 }
-                // Assumes at least num characters were collected; placesToShow below num would
-                // make Insert throw.
-                text = text.Insert(num, ".");
+                // With no digits past the leading group there is no point to insert.
+                if (text.Length > num)
+                {
+                    text = text.Insert(num, ".");
+                }
                 if (trimTrailingZeros)
                 {
                     text = StringUtil.TrimTrailingZeroes(text);

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Alvedex
@@ -25,14 +26,13 @@ namespace Alvedex
         }
         public static bool ParseBool(Dictionary<string, object> dict)
         {
-            // A missing or unparsable value makes ParseDictionaryValue return null, and unboxing
-            // null to bool or int throws NullReferenceException; only the string parsers return
-            // null safely.
-            return (bool)ParseDictionaryValue(dict, "bool", ValueType.BOOL);
+            // A missing or unparsable value makes ParseDictionaryValue log it and return null,
+            // which reads as false here and as 0 for ints and dates.
+            return (bool)(ParseDictionaryValue(dict, "bool", ValueType.BOOL) ?? false);
         }
         public static int ParseInt(Dictionary<string, object> dict)
         {
-            return (int)ParseDictionaryValue(dict, "int", ValueType.INT);
+            return (int)(ParseDictionaryValue(dict, "int", ValueType.INT) ?? 0);
         }
         public static BigInteger ParseBigInt(Dictionary<string, object> dict)
         {
@@ -59,7 +59,7 @@ namespace Alvedex
         }
         public static int ParseDate(Dictionary<string, object> dict)
         {
-            return (int)ParseDictionaryValue(dict, "date", ValueType.DATE);
+            return (int)(ParseDictionaryValue(dict, "date", ValueType.DATE) ?? 0);
         }
         public static List<T> ParseList<T>(Dictionary<string, object> dict)
         {
@@ -134,9 +134,8 @@ namespace Alvedex
                     break;
                 case ValueType.DATE:
                     string text3 = (string)obj;
-                    // Parsed with the current culture, so the accepted date formats depend on the
-                    // device locale.
-                    if (DateTime.TryParse(text3, out DateTime result4))
+                    // Parsed with the invariant culture, so every device locale reads the same date.
+                    if (DateTime.TryParse(text3, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime result4))
                     {
                         result = TimeUtil.ToUnixTimestamp(result4);
                     }

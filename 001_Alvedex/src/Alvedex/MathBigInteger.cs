@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Alvedex;
 
@@ -40,7 +41,7 @@ public class MathBigInteger
 			return 1;
 		}
 
-		string[] baseParts = baseValue.ToString().Split('.');
+		string[] baseParts = baseValue.ToString(CultureInfo.InvariantCulture).Split('.');
 
 		if (baseParts.Length == 1) // normal int
 		{
@@ -58,13 +59,13 @@ public class MathBigInteger
 				denominatorString = baseParts[1][0].ToString() + baseParts[1][1].ToString();
 			}
 
-			// For a negative base the sign factor is applied once per extra multiplication, while
-			// the first factor is already unsigned.
+			// For a negative base the sign factor is applied once per factor, the first one
+			// included.
 			int positiveCorrection = (baseParts[0][0] == '-') ? -1 : 1;
 			string numeratorString = baseParts[0].Replace("-", string.Empty);
 			denominatorString = numeratorString + denominatorString;
 
-			BigInteger product = new BigInteger(denominatorString);
+			BigInteger product = new BigInteger(denominatorString) * positiveCorrection;
 			BigInteger denominator = 100;
 			for (BigInteger counter = 0; counter < exponent - 1; ++counter)
 			{

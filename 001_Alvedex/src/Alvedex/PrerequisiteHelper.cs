@@ -421,6 +421,10 @@ namespace Alvedex
                         break;
                     case "platform":
                         break;
+                    case "gameMode":
+                        break;
+                    case "counter":
+                        break;
                     case "flag":
                         break;
                     case "timer":

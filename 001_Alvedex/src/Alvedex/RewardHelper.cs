@@ -293,8 +293,8 @@ namespace Alvedex
         }
 
         /// <summary>
-        /// These are plain, unlocalized strings. An Item reward with count 3 gives "+1 name3", and
-        /// a count of 0 or less adds no digits.
+        /// These are plain, unlocalized strings. An Item reward with count 3 gives "+3 name", and
+        /// a count of 0 or less shows no digits.
         /// </summary>
         public static string SummarizeReward(RewardConfig reward)
         {
@@ -314,16 +314,16 @@ namespace Alvedex
                             string itemRewardName = RewardHelper.GetItemRewardName(reward);
                             int itemRewardCount = RewardHelper.GetItemRewardCount(reward);
                             string text = (itemRewardCount <= 0) ? string.Empty : itemRewardCount.ToString();
-                            result = "+1 " + itemRewardName + text;
+                            result = "+" + text + " " + itemRewardName;
                             break;
                         }
                     case RewardType.Resource:
                         {
                             string resourceRewardType = RewardHelper.GetResourceRewardType(reward);
                             BigInteger resourceRewardAmount = RewardHelper.GetResourceRewardAmount(reward);
-                            // A Resource reward with no amount leaves the amount null, and calling
-                            // ToString on it throws.
-                            result = "+" + resourceRewardAmount.ToString() + " " + resourceRewardType;
+                            // A Resource reward with no amount leaves the amount null, which shows
+                            // as no digits.
+                            result = "+" + resourceRewardAmount + " " + resourceRewardType;
                             break;
                         }
                     case RewardType.TimeWarp:
