@@ -597,8 +597,6 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 							yield return MonoBehaviourSingleton<PlayFabManager>.instance.StartCoroutine(MonoBehaviourSingleton<PlayFabManager>.instance.UpdateUserData(packedUser));
 							if (MonoBehaviourSingleton<PlayFabManager>.instance.updateUserDataError != null)
 							{
-								// The error handler may stop this coroutine, so the save ends here.
-								this.m_savingUser = false;
 								yield return base.StartCoroutine(this.HandlePlayFabError(MonoBehaviourSingleton<PlayFabManager>.instance.updateUserDataError));
 							}
 							else if (successCallback != null)

@@ -126,11 +126,8 @@ public class SupersonicAgent
 			Debug.Log("Supersonic offerwall credits: none");
 			return;
 		}
-		// As the SDK's JSON reports them: numbers, with the total earned so far.
-		PluginLoop.Later(() => SupersonicEvents.RaiseOfferwallAdCredited(new Dictionary<string, object>
-		{
-			{ "credits", credits }, { "totalCredits", credits }, { "totalCreditsFlag", false }
-		}));
+		// A number, as the SDK's JSON reports it.
+		PluginLoop.Later(() => SupersonicEvents.RaiseOfferwallAdCredited(new Dictionary<string, object> { { "credits", credits } }));
 	}
 
 	public void onPause()
