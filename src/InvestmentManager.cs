@@ -137,7 +137,7 @@ public class InvestmentManager : MonoBehaviourSingleton<InvestmentManager>
 			// Coefficients are split across numbered files of investmentCostCoefficientsPerFile
 			// entries each. For example, a max of 2500 with 1000 per file gives 3 files, suffixed
 			// _01, _02 and _03.
-			int numFiles = Mathf.CeilToInt((float)config.investmentCostCoefficientsMax / (float)(config.investmentCostCoefficientsPerFile));
+			int numFiles = Mathf.CeilToInt((float)config.investmentCostCoefficientsMax / config.investmentCostCoefficientsPerFile);
 			if (numFiles > 1)
 			{
 				costCoefficients = new List<BigInteger>();

@@ -22,7 +22,7 @@ public class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviour
 				m_instance = new GameObject().AddComponent(typeof(T)) as T;
 				m_instance.name = typeof(T).ToString();
 
-				MonoBehaviourSingletons.instances.Add(m_instance as MonoBehaviour);
+				MonoBehaviourSingletons.instances.Add(m_instance);
 			}
 
 			return m_instance;

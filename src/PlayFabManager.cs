@@ -891,7 +891,7 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>
             PlayFabClientAPI.WritePlayerEvent(new WriteClientPlayerEventRequest{
                 EventName = eventName,
                 // A default timestamp is left unset, so the server stamps the event.
-                Timestamp = timestamp == new System.DateTime() ? (System.DateTime?)null : timestamp,
+                Timestamp = timestamp == new System.DateTime() ? null : timestamp,
                 Body = body
             }, OnWritePlayerEventResult, OnWritePlayerEventError);
         }

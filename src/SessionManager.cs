@@ -935,7 +935,7 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 												list.Add(new LocalNotificationModel
 												{
 													type = LocalNotificationType.Shop,
-													fireDate = DateTime.Now.AddSeconds((double)(timeRemaining - leadTime)),
+													fireDate = DateTime.Now.AddSeconds(timeRemaining - leadTime),
 													message = MonoBehaviourSingleton<LocalizationManager>.instance.GetText(textKey, null)
 												});
 											}
@@ -961,7 +961,7 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 					list.Add(new LocalNotificationModel
 					{
 						type = LocalNotificationType.Ad,
-						fireDate = DateTime.Now.AddSeconds((double)bonusTimeRemaining),
+						fireDate = DateTime.Now.AddSeconds(bonusTimeRemaining),
 						message = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("LocalNotification_Ad_BonusExpiration", null)
 					});
 				}
@@ -972,14 +972,14 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 						list.Add(new LocalNotificationModel
 						{
 							type = LocalNotificationType.Ad,
-							fireDate = DateTime.Now.AddSeconds((double)minute),
+							fireDate = DateTime.Now.AddSeconds(minute),
 							message = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("LocalNotification_Ad_BonusNotActive", null)
 						});
 					}
 					list.Add(new LocalNotificationModel
 					{
 						type = LocalNotificationType.Ad,
-						fireDate = DateTime.Now.AddSeconds((double)(hour * 6)),
+						fireDate = DateTime.Now.AddSeconds(hour * 6),
 						message = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("LocalNotification_Ad_BonusNotActive_6Hours", null)
 					});
 				}
@@ -987,13 +987,13 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 			list.Add(new LocalNotificationModel
 			{
 				type = LocalNotificationType.Retention,
-				fireDate = DateTime.Now.AddSeconds((double)(hour * 2)),
+				fireDate = DateTime.Now.AddSeconds(hour * 2),
 				message = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("LocalNotification_Retention_2Hours", null)
 			});
 			list.Add(new LocalNotificationModel
 			{
 				type = LocalNotificationType.Retention,
-				fireDate = DateTime.Now.AddSeconds((double)day),
+				fireDate = DateTime.Now.AddSeconds(day),
 				message = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("LocalNotification_Retention_1Day", null)
 			});
 			// The list is rebuilt from scratch every time and passed with the flag set to true.

@@ -23,7 +23,7 @@ public class SpellDefault1Effect : BaseEffect
             int clicksPerSecond = GetClicksPerSecond();
             // Derived from the "perSecond" option, e.g. 5 clicks per second gives a 0.2 second
             // interval. A zero option would give an infinite interval.
-            float timerInterval = 1.0f / (float)clicksPerSecond;
+            float timerInterval = 1.0f / clicksPerSecond;
             m_autoClick = CandidateDialog.instance.gameObject.AddComponent<AutoClick>();
             m_autoClick.Populate(timerInterval);
         }

@@ -11,7 +11,7 @@ namespace Alvedex
         public static DateTime GetServerDateTime()
         {
             DateTime unixDateTime = TimeUtil.GetUnixDateTime();
-            return unixDateTime.AddSeconds((double)MonoBehaviourSingleton<TimeManager>.instance.serverTime);
+            return unixDateTime.AddSeconds(MonoBehaviourSingleton<TimeManager>.instance.serverTime);
         }
 
         /// <summary>
