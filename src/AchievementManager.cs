@@ -6,7 +6,7 @@ public class AchievementManager : MonoBehaviourSingleton<AchievementManager>
 {
 
 	private static string[] liberalLobbies = {"investment_liberal_1","investment_liberal_2","investment_liberal_3","investment_liberal_4","investment_liberal_5","investment_liberal_6"};
-	private static string[] convservativeLobbies = {"investment_conservative_1","investment_conservative_2","investment_conservative_3","investment_conservative_4","investment_conservative_5","investment_conservative_6"};
+	private static string[] conservativeLobbies = {"investment_conservative_1","investment_conservative_2","investment_conservative_3","investment_conservative_4","investment_conservative_5","investment_conservative_6"};
 	
 	void Awake()
 	{
@@ -76,19 +76,19 @@ public class AchievementManager : MonoBehaviourSingleton<AchievementManager>
 		var cons = PlayerPrefs.GetInt("conservative",0);
 		if (lib == 0 || cons ==0) 
 		{
-			bool ich = false;
-			string het = null;
+			bool investedInAllLobbies = false;
+			string alignmentAchievement = null;
 			string[] lobbies = null;
 			if (CandidateManager.instance.HasAnyAlignment()) {
 				if(CandidateManager.instance.HasAlignment("liberal"))
 				{
 					lobbies = liberalLobbies; 
-					het = "liberalism";
+					alignmentAchievement = "liberalism";
 				}
 				else if(CandidateManager.instance.HasAlignment("conservative"))
 				{
-					lobbies = convservativeLobbies; 
-					het = "conservativism";
+					lobbies = conservativeLobbies; 
+					alignmentAchievement = "conservativism";
 				}
 			}
 			
@@ -99,18 +99,18 @@ public class AchievementManager : MonoBehaviourSingleton<AchievementManager>
 					var inv = InvestmentManager.instance.GetInvestmentAmount(key);
 					if(inv >= 1)
 					{
-						ich = true;
+						investedInAllLobbies = true;
 					}
 					else
 					{
-						ich = false;
+						investedInAllLobbies = false;
 						break;
 					}
 				}
 			}
-			if(ich)
+			if(investedInAllLobbies)
 			{
-				UnlockPlatformAchievement(het);
+				UnlockPlatformAchievement(alignmentAchievement);
 			}
 		}
 	}
@@ -154,8 +154,8 @@ public class AchievementManager : MonoBehaviourSingleton<AchievementManager>
 		if(string.IsNullOrEmpty(achievementId))
 			return;
 		
-		var stuff = PlayerPrefs.GetInt(achievementId,0);
-		if(stuff == 0)
+		var unlockedFlag = PlayerPrefs.GetInt(achievementId,0);
+		if(unlockedFlag == 0)
 		{
 			PlatformBindings.UnlockGameCenterAchievement(achievementId);
 			PlayerPrefs.SetInt(achievementId,1);

@@ -347,21 +347,21 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
 		{
 		case AdType.Stackable:
 			
-			int startTimeR = this.GetLastBonusPeriodStartTime();
+			int startTime = this.GetLastBonusPeriodStartTime();
 
-			if(startTimeR > 0)
+			if(startTime > 0)
 			{
 				// The stacked period lasts one cooldown per stacked ad. With a cooldown of 1800
 				// and 3 stacked ads, the bonus stays active while fewer than 5400 have elapsed
 				// since the start time. A zero cooldown or zero count means the bonus is never
 				// active.
-				int count = this.GetRewardVideoCooldown() * this.GetStackedAdsCount();
+				int bonusDuration = this.GetRewardVideoCooldown() * this.GetStackedAdsCount();
 
-				if(count > 0)
+				if(bonusDuration > 0)
 				{
-					int timeRemaining = Alvedex.TimeHelper.GetTimeElapsedSinceEvent(startTimeR);
+					int timeElapsed = Alvedex.TimeHelper.GetTimeElapsedSinceEvent(startTime);
 
-					if(timeRemaining < count)
+					if(timeElapsed < bonusDuration)
 					{
 						result = true;
 					}
@@ -374,13 +374,13 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
 
 			// An ad hoc bonus counts as active only if time remains and its config has duration
 			// effects. A bonus with instant rewards only is never active.
-			int extRemainingR = this.GetBonusTimeRemaining(AdType.AdHoc);
+			int timeRemaining = this.GetBonusTimeRemaining(AdType.AdHoc);
 
-			if(extRemainingR > 0)
+			if(timeRemaining > 0)
 			{
-				AdHocBonusConfig ext_config = this.GetActiveAdHocBonusConfig();
+				AdHocBonusConfig activeConfig = this.GetActiveAdHocBonusConfig();
 
-				if(ext_config != null && ext_config.HaveDurationEffects())
+				if(activeConfig != null && activeConfig.HaveDurationEffects())
 				{
 					result = true;
 				}
@@ -1101,19 +1101,19 @@ public class AdManager : MonoBehaviourSingleton<AdManager>
 	{
 		// Outside an active stack the full maximum is available. Inside one, the remainder is
 		// clamped at 0 and never goes negative.
-		int num = config.maxStackableAds;
+		int remainingAds = config.maxStackableAds;
 
 		if(this.IsBonusActive(AdType.Stackable))
 		{
-			bool flag = MonoBehaviourSingleton<TimeManager>.instance.serverTime - this.GetLastBonusPeriodStartTime() >= this.GetAdBonusPeriodEndTime();
+			bool periodEnded = MonoBehaviourSingleton<TimeManager>.instance.serverTime - this.GetLastBonusPeriodStartTime() >= this.GetAdBonusPeriodEndTime();
 
-			if(!flag)
+			if(!periodEnded)
 			{
-				num = config.maxStackableAds - this.GetStackedAdsCount() >= 0 ? config.maxStackableAds - this.GetStackedAdsCount() : 0;
+				remainingAds = config.maxStackableAds - this.GetStackedAdsCount() >= 0 ? config.maxStackableAds - this.GetStackedAdsCount() : 0;
 			}
 		}
 
-		return num;
+		return remainingAds;
 	}
 
     public bool WithinStackableAdsGracePeriod()

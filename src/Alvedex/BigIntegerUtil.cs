@@ -26,45 +26,45 @@ namespace Alvedex
             {
                 return "0";
             }
-            string text = string.Empty;
-            string text2 = number.ToString();
+            string formatted = string.Empty;
+            string digits = number.ToString();
             // Numbers with fewer than seven digits are shown in full, grouped with commas, e.g.
             // 123456 gives "123,456".
-            if (text2.Length >= SCIENTIFIC_NOTATION_REQUIRED_LENGTH)
+            if (digits.Length >= SCIENTIFIC_NOTATION_REQUIRED_LENGTH)
             {
                 // Mantissa is the first digit, then up to placesAfterDecimal following digits.
                 // With 3 places, 12345678 gives "1.234e7".
-                text += text2[0];
-                string text3 = string.Empty;
+                formatted += digits[0];
+                string fraction = string.Empty;
                 for (int i = 1; i < placesAfterDecimal + 1; i++)
                 {
-                    if (i >= text2.Length)
+                    if (i >= digits.Length)
                     {
                         break;
                     }
-                    char value = text2[i];
-                    text3 += value;
+                    char digit = digits[i];
+                    fraction += digit;
                 }
-                if (!string.IsNullOrEmpty(text3))
+                if (!string.IsNullOrEmpty(fraction))
                 {
-                    text = text + "." + text3;
+                    formatted = formatted + "." + fraction;
                 }
                 if (trimTrailingZeros)
                 {
                     // Zeros are trimmed before the exponent is appended, because the exponent
                     // itself may end in zero.
-                    text = StringUtil.TrimTrailingZeroes(text);
+                    formatted = StringUtil.TrimTrailingZeroes(formatted);
                 }
-                text = text + "e" + (text2.Length - 1);
+                formatted = formatted + "e" + (digits.Length - 1);
             }
             else
             {
                 // Only reached for numbers of six digits or fewer, which always fit in an int. A
                 // leading minus sign counts toward the length.
-                int.TryParse(text2.ToString(), out int result);
-                text = $"{result:#,##0}";
+                int.TryParse(digits.ToString(), out int result);
+                formatted = $"{result:#,##0}";
             }
-            return text;
+            return formatted;
         }
         private static string AbbreviateStandardNotation(BigInteger number, int placesToShow, bool trimTrailingZeros)
         {
@@ -72,46 +72,46 @@ namespace Alvedex
             {
                 return "0";
             }
-            string text = string.Empty;
-            string text2 = number.ToString();
+            string formatted = string.Empty;
+            string digits = number.ToString();
             // Beyond 309 digits GetAbbreviation has no suffix, so scientific notation is used
             // regardless of the setting; placesToShow has the extra place taken off again.
-            if (text2.Length > 309)
+            if (digits.Length > 309)
             {
-                text = AbbreviateScientificNotation(number, placesToShow - 1, trimTrailingZeros);
+                formatted = AbbreviateScientificNotation(number, placesToShow - 1, trimTrailingZeros);
             }
-            else if (text2.Length >= STANDARD_NOTATION_REQUIRED_LENGTH)
+            else if (digits.Length >= STANDARD_NOTATION_REQUIRED_LENGTH)
             {
                 // Digits in the leading group: the length mod 3, with 0 mapped to 3. 12345678 has
                 // 8 digits, giving 2, and with 4 places shown the text becomes "12.34M".
-                int num = text2.Length % 3;
-                num = ((num != 0) ? num : 3);
+                int leadingDigitCount = digits.Length % 3;
+                leadingDigitCount = ((leadingDigitCount != 0) ? leadingDigitCount : 3);
                 // The leading group is always shown whole, even when placesToShow is smaller.
-                for (int i = 0; i < placesToShow || i < num; i++)
+                for (int i = 0; i < placesToShow || i < leadingDigitCount; i++)
                 {
-                    if (i >= text2.Length)
+                    if (i >= digits.Length)
                     {
                         break;
                     }
-                    text += text2[i];
+                    formatted += digits[i];
                 }
                 // With no digits past the leading group there is no point to insert.
-                if (text.Length > num)
+                if (formatted.Length > leadingDigitCount)
                 {
-                    text = text.Insert(num, ".");
+                    formatted = formatted.Insert(leadingDigitCount, ".");
                 }
                 if (trimTrailingZeros)
                 {
-                    text = StringUtil.TrimTrailingZeroes(text);
+                    formatted = StringUtil.TrimTrailingZeroes(formatted);
                 }
-                text += GetAbbreviation(text2.Length);
+                formatted += GetAbbreviation(digits.Length);
             }
             else
             {
-                int.TryParse(text2, out int result);
-                text = $"{result:#,##0}";
+                int.TryParse(digits, out int result);
+                formatted = $"{result:#,##0}";
             }
-            return text;
+            return formatted;
         }
         /// <summary>
         /// Maps a digit count to a suffix in steps of three digits: 7 to 9 digits give "M", 10 to
@@ -543,21 +543,21 @@ namespace Alvedex
             }
             // The scale is 100 followed by decimalPlaces zeros, so integer division keeps the
             // decimals before converting to float.
-            string text = "100";
-            float num = 1f;
+            string scaleText = "100";
+            float decimalScale = 1f;
             for (int i = 0; i < decimalPlaces; i++)
             {
-                text += "0";
-                num *= 10f;
+                scaleText += "0";
+                decimalScale *= 10f;
             }
-            BigInteger value = new BigInteger(text);
-            BigInteger bigInteger = numerator * value / denominator;
+            BigInteger scale = new BigInteger(scaleText);
+            BigInteger scaledPercent = numerator * scale / denominator;
             // Values that cannot be parsed as a float fall back to float.MaxValue before scaling.
-            if (!float.TryParse(bigInteger.ToString(), out float result))
+            if (!float.TryParse(scaledPercent.ToString(), out float result))
             {
                 result = float.MaxValue;
             }
-            return result / num;
+            return result / decimalScale;
         }
     }
 }

@@ -38,8 +38,8 @@ namespace Alvedex
         {
             // The value is stored as a string, so digits longer than any primitive type survive
             // intact.
-            string text = (string)ParseDictionaryValue(dict, "bigInt", ValueType.STRING);
-            return new BigInteger(text);
+            string digits = (string)ParseDictionaryValue(dict, "bigInt", ValueType.STRING);
+            return new BigInteger(digits);
         }
         public static string ParseString(Dictionary<string, object> dict)
         {
@@ -64,12 +64,12 @@ namespace Alvedex
         public static List<T> ParseList<T>(Dictionary<string, object> dict)
         {
             List<T> result = null;
-            object obj = ParseDictionaryValue(dict, "list", ValueType.OBJECT);
-            if (obj != null)
+            object rawList = ParseDictionaryValue(dict, "list", ValueType.OBJECT);
+            if (rawList != null)
             {
                 // Round-trips through JSON text to turn a loosely typed object, such as a JArray,
                 // into List<T>. Returns null when the key is missing or null.
-                result = JsonConvert.DeserializeObject<List<T>>(JsonConvert.SerializeObject(obj));
+                result = JsonConvert.DeserializeObject<List<T>>(JsonConvert.SerializeObject(rawList));
             }
             return result;
         }
@@ -87,14 +87,14 @@ namespace Alvedex
                 return result;
             }
 
-            object obj = null;
-            if (!dict.TryGetValue(key, out obj))
+            object value = null;
+            if (!dict.TryGetValue(key, out value))
             {
                 Debug.LogError("Dictionary value is missing: " + key);
                 return result;
             }
 
-            if (obj == null)
+            if (value == null)
             {
                 Debug.LogError("Dictionary value is NULL: " + key);
                 return result;
@@ -103,45 +103,45 @@ namespace Alvedex
             switch (type)
             {
                 case ValueType.OBJECT:
-                    result = obj;
+                    result = value;
                     break;
                 case ValueType.BOOL:
                     // Lowercased first so that values like "TRUE" or "True" parse.
-                    string text = obj.ToString().ToLower();
-                    if (bool.TryParse(text, out bool result2))
+                    string boolText = value.ToString().ToLower();
+                    if (bool.TryParse(boolText, out bool boolValue))
                     {
-                        result = result2;
+                        result = boolValue;
                     }
                     else
                     {
-                        Debug.LogError("Unable to parse bool value: " + text);
+                        Debug.LogError("Unable to parse bool value: " + boolText);
                     }
                     break;
                 case ValueType.INT:
-                    string text2 = obj.ToString();
-                    if (int.TryParse(text2, out int result3))
+                    string intText = value.ToString();
+                    if (int.TryParse(intText, out int intValue))
                     {
-                        result = result3;
+                        result = intValue;
                     }
                     else
                     {
-                        Debug.LogError("Unable to parse int value: " + text2);
+                        Debug.LogError("Unable to parse int value: " + intText);
                     }
                     break;
                 case ValueType.STRING:
                     // A direct cast, so any non-string value here throws InvalidCastException.
-                    result = (string)obj;
+                    result = (string)value;
                     break;
                 case ValueType.DATE:
-                    string text3 = (string)obj;
+                    string dateText = (string)value;
                     // Parsed with the invariant culture, so every device locale reads the same date.
-                    if (DateTime.TryParse(text3, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime result4))
+                    if (DateTime.TryParse(dateText, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date))
                     {
-                        result = TimeUtil.ToUnixTimestamp(result4);
+                        result = TimeUtil.ToUnixTimestamp(date);
                     }
                     else
                     {
-                        Debug.LogError("Unable to parse date value: " + text3);
+                        Debug.LogError("Unable to parse date value: " + dateText);
                     }
                     break;
                 default:

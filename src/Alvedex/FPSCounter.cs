@@ -67,8 +67,8 @@ namespace Alvedex
                 style.normal.textColor = new Color(0.0f, 0.0f, 0.5f, 1.0f);
             }
 
-            string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
-            GUI.Label(rect, text, style);
+            string label = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
+            GUI.Label(rect, label, style);
         }
     }
 }

@@ -403,7 +403,7 @@ public class UserEventScheduleConfig {
     /// prereqs are not picked up.
     /// </summary>
     private int m_startTimestamp = -1;
-    private int m_endtTimestamp = -1;
+    private int m_endTimestamp = -1;
 
     public int GetTimeLeftToStart() {
         return TimeHelper.GetTimeRemainingUntilEvent(GetStartTimestamp());
@@ -439,18 +439,18 @@ public class UserEventScheduleConfig {
     /// the same 0 fallback.
     /// </summary>
     private int GetEndTimestamp() {
-        if (m_endtTimestamp < 0) {
-            m_endtTimestamp = 0;
+        if (m_endTimestamp < 0) {
+            m_endTimestamp = 0;
 
             List<Dictionary<string, object>> prereqsEnd = PrerequisiteHelper.GetPrerequisites(prereqs, "end");
             if (prereqsEnd != null && prereqsEnd.Count > 0) {
                 Dictionary<string, object> prereqEnd = prereqsEnd[0];
                 if (prereqEnd != null) {
-                    m_endtTimestamp = DictParserUtil.ParseDate(prereqEnd);
+                    m_endTimestamp = DictParserUtil.ParseDate(prereqEnd);
                 }
             }
         }
-        return m_endtTimestamp;
+        return m_endTimestamp;
     }
 }
 

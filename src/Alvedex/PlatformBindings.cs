@@ -16,8 +16,8 @@ namespace Alvedex
         {
             AndroidJavaClass javaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject context = javaClass.GetStatic<AndroidJavaObject>("currentActivity");
-            AndroidJavaObject packageManager = context.Call<AndroidJavaObject>("getApplicationContext");
-            string packageName = packageManager.Call<string>("getPackageName");
+            AndroidJavaObject applicationContext = context.Call<AndroidJavaObject>("getApplicationContext");
+            string packageName = applicationContext.Call<string>("getPackageName");
             return packageName;
         }
 
@@ -30,9 +30,9 @@ namespace Alvedex
             AndroidJavaClass javaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject activityContext = javaClass.GetStatic<AndroidJavaObject>("currentActivity");
 
-            AndroidJavaObject packageManagerContext = activityContext.Call<AndroidJavaObject>("getApplicationContext");
-            AndroidJavaObject packageManager = packageManagerContext.Call<AndroidJavaObject>("getPackageManager");
-            string packageName = packageManagerContext.Call<string>("getPackageName");
+            AndroidJavaObject applicationContext = activityContext.Call<AndroidJavaObject>("getApplicationContext");
+            AndroidJavaObject packageManager = applicationContext.Call<AndroidJavaObject>("getPackageManager");
+            string packageName = applicationContext.Call<string>("getPackageName");
 
             AndroidJavaObject packageInfo = packageManager.Call<AndroidJavaObject>("getPackageInfo", packageName, 0);
             string versionName = packageInfo.Get<string>("versionName");

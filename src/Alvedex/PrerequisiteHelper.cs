@@ -26,23 +26,22 @@ namespace Alvedex
         /// </summary>
         public static List<Dictionary<string, object>> GetPrerequisites(List<Dictionary<string, object>> prereqs, string type)
         {
-            List<Dictionary<string, object>> list = null;
+            List<Dictionary<string, object>> matches = null;
             if (prereqs != null)
             {
-                foreach (Dictionary<string, object> dictionary in prereqs)
+                foreach (Dictionary<string, object> prereq in prereqs)
                 {
-                    string text = DictParserUtil.ParseType(dictionary);
-                    if (text == type)
+                    if (DictParserUtil.ParseType(prereq) == type)
                     {
-                        if (list == null)
+                        if (matches == null)
                         {
-                            list = new List<Dictionary<string, object>>();
+                            matches = new List<Dictionary<string, object>>();
                         }
-                        list.Add(dictionary);
+                        matches.Add(prereq);
                     }
                 }
             }
-            return list;
+            return matches;
         }
 
         /// <summary>
@@ -51,19 +50,19 @@ namespace Alvedex
         /// </summary>
         public static bool CheckPrerequisites(List<Dictionary<string, object>> prereqs)
         {
-            bool flag = true;
+            bool allPassed = true;
             if (prereqs != null)
             {
                 foreach (Dictionary<string, object> prereq in prereqs)
                 {
                     if (prereq != null && !PrerequisiteHelper.CheckPrerequisite(prereq))
                     {
-                        flag = false;
+                        allPassed = false;
                         break;
                     }
                 }
             }
-            return flag;
+            return allPassed;
         }
 
         /// <summary>
@@ -72,75 +71,75 @@ namespace Alvedex
         /// </summary>
         public static bool CheckPrerequisite(Dictionary<string, object> prereq)
         {
-            bool flag = false;
+            bool passed = false;
             if (prereq != null)
             {
-                string text = DictParserUtil.ParseType(prereq);
-                switch (text)
+                string prereqType = DictParserUtil.ParseType(prereq);
+                switch (prereqType)
                 {
                     case "start":
-                        flag = PrerequisiteHelper.CheckStart(prereq);
+                        passed = PrerequisiteHelper.CheckStart(prereq);
                         break;
                     case "end":
-                        flag = PrerequisiteHelper.CheckEnd(prereq);
+                        passed = PrerequisiteHelper.CheckEnd(prereq);
                         break;
                     case "disabled":
-                        flag = PrerequisiteHelper.CheckDisabled(prereq);
+                        passed = PrerequisiteHelper.CheckDisabled(prereq);
                         break;
                     case "platform":
-                        flag = PrerequisiteHelper.CheckPlatform(prereq);
+                        passed = PrerequisiteHelper.CheckPlatform(prereq);
                         break;
                     case "gameMode":
-                        flag = PrerequisiteHelper.CheckGameMode(prereq);
+                        passed = PrerequisiteHelper.CheckGameMode(prereq);
                         break;
                     case "counter":
-                        flag = PrerequisiteHelper.CheckCounter(prereq);
+                        passed = PrerequisiteHelper.CheckCounter(prereq);
                         break;
                     case "flag":
-                        flag = PrerequisiteHelper.CheckFlag(prereq);
+                        passed = PrerequisiteHelper.CheckFlag(prereq);
                         break;
                     case "timer":
-                        flag = PrerequisiteHelper.CheckTimer(prereq);
+                        passed = PrerequisiteHelper.CheckTimer(prereq);
                         break;
                     case "statValue":
-                        flag = PrerequisiteHelper.CheckStatValue(prereq);
+                        passed = PrerequisiteHelper.CheckStatValue(prereq);
                         break;
                     case "hasUpgrade":
-                        flag = PrerequisiteHelper.CheckHasUpgrade(prereq);
+                        passed = PrerequisiteHelper.CheckHasUpgrade(prereq);
                         break;
                     case "hasAlignment":
-                        flag = PrerequisiteHelper.CheckHasAlignment(prereq);
+                        passed = PrerequisiteHelper.CheckHasAlignment(prereq);
                         break;
                     case "investmentAmount":
-                        flag = PrerequisiteHelper.CheckInvestmentAmount(prereq);
+                        passed = PrerequisiteHelper.CheckInvestmentAmount(prereq);
                         break;
                     case "alignmentInvestmentAmount":
-                        flag = PrerequisiteHelper.CheckAlignmentInvestmentAmount(prereq);
+                        passed = PrerequisiteHelper.CheckAlignmentInvestmentAmount(prereq);
                         break;
                     case "stafferAmount":
-                        flag = PrerequisiteHelper.CheckStafferAmount(prereq);
+                        passed = PrerequisiteHelper.CheckStafferAmount(prereq);
                         break;
                     case "prestigeAmount":
-                        flag = PrerequisiteHelper.CheckPrestigeAmount(prereq);
+                        passed = PrerequisiteHelper.CheckPrestigeAmount(prereq);
                         break;
                     case "candidateLevel":
-                        flag = PrerequisiteHelper.CheckCandidateLevel(prereq);
+                        passed = PrerequisiteHelper.CheckCandidateLevel(prereq);
                         break;
                     case "candidateGender":
-                        flag = PrerequisiteHelper.CheckCandidateGender(prereq);
+                        passed = PrerequisiteHelper.CheckCandidateGender(prereq);
                         break;
                     case "trophyAmount":
-                        flag = PrerequisiteHelper.CheckTrophyAmount(prereq);
+                        passed = PrerequisiteHelper.CheckTrophyAmount(prereq);
                         break;
                     case "endorsementAmount":
-                        flag = PrerequisiteHelper.CheckEndorsementAmount(prereq);
+                        passed = PrerequisiteHelper.CheckEndorsementAmount(prereq);
                         break;
                     default:
-                        Debug.LogError("Unknown prerequisite type " + text);
+                        Debug.LogError("Unknown prerequisite type " + prereqType);
                         break;
                 }
             }
-            return flag;
+            return passed;
         }
 
         /// <summary>
@@ -150,8 +149,8 @@ namespace Alvedex
         private static bool CheckStart(Dictionary<string, object> prereq)
         {
             bool result = false;
-            int num = DictParserUtil.ParseDate(prereq);
-            if (num <= MonoBehaviourSingleton<TimeManager>.instance.serverTime)
+            int startTime = DictParserUtil.ParseDate(prereq);
+            if (startTime <= MonoBehaviourSingleton<TimeManager>.instance.serverTime)
             {
                 result = true;
             }
@@ -165,8 +164,8 @@ namespace Alvedex
         private static bool CheckEnd(Dictionary<string, object> prereq)
         {
             bool result = false;
-            int num = DictParserUtil.ParseDate(prereq);
-            if (num >= MonoBehaviourSingleton<TimeManager>.instance.serverTime)
+            int endTime = DictParserUtil.ParseDate(prereq);
+            if (endTime >= MonoBehaviourSingleton<TimeManager>.instance.serverTime)
             {
                 result = true;
             }
@@ -179,8 +178,8 @@ namespace Alvedex
         /// </summary>
         private static bool CheckDisabled(Dictionary<string, object> prereq)
         {
-            bool flag = DictParserUtil.ParseBool(prereq);
-            return !flag;
+            bool disabled = DictParserUtil.ParseBool(prereq);
+            return !disabled;
         }
 
         /// <summary>
@@ -191,10 +190,10 @@ namespace Alvedex
         {
             bool result = false;
             RuntimePlatform platform = SystemInfoHelper.platform;
-            List<string> list = DictParserUtil.ParseList<string>(prereq);
-            if (list != null)
+            List<string> platforms = DictParserUtil.ParseList<string>(prereq);
+            if (platforms != null)
             {
-                if ((platform == RuntimePlatform.Android && list.Contains("Android")) || (platform == RuntimePlatform.IPhonePlayer && list.Contains("IPhonePlayer")) || (platform == RuntimePlatform.WebGLPlayer && list.Contains("WebGLPlayer")))
+                if ((platform == RuntimePlatform.Android && platforms.Contains("Android")) || (platform == RuntimePlatform.IPhonePlayer && platforms.Contains("IPhonePlayer")) || (platform == RuntimePlatform.WebGLPlayer && platforms.Contains("WebGLPlayer")))
                 {
                     result = true;
                 }
@@ -211,8 +210,8 @@ namespace Alvedex
             bool result = false;
             try
             {
-                string meta = DictParserUtil.ParseString(prereq);
-                GameMode gameMode = (GameMode)Enum.Parse(typeof(GameMode), meta);
+                string gameModeName = DictParserUtil.ParseString(prereq);
+                GameMode gameMode = (GameMode)Enum.Parse(typeof(GameMode), gameModeName);
                 if (MonoBehaviourSingleton<GameManager>.instance.gameMode == gameMode)
                 {
                     result = true;
@@ -235,10 +234,10 @@ namespace Alvedex
         {
             bool result = false;
             string key = DictParserUtil.ParseString(prereq);
-            int num = DictParserUtil.ParseInt(prereq);
-            bool flag = DictParserUtil.ParseBool(prereq);
+            int amount = DictParserUtil.ParseInt(prereq);
+            bool atLeast = DictParserUtil.ParseBool(prereq);
             int counter = MonoBehaviourSingleton<UserManager>.instance.GetCounter(key, true);
-            result = ((!flag) ? (counter < num) : (counter >= num));
+            result = ((!atLeast) ? (counter < amount) : (counter >= amount));
             return result;
         }
 
@@ -250,9 +249,9 @@ namespace Alvedex
         {
             bool result = false;
             string key = DictParserUtil.ParseString(prereq);
-            bool flag = DictParserUtil.ParseBool(prereq);
-            bool flag2 = MonoBehaviourSingleton<UserManager>.instance.GetFlag(key, true);
-            result = (flag == flag2);
+            bool expectedValue = DictParserUtil.ParseBool(prereq);
+            bool storedValue = MonoBehaviourSingleton<UserManager>.instance.GetFlag(key, true);
+            result = (expectedValue == storedValue);
             return result;
         }
 
@@ -266,14 +265,14 @@ namespace Alvedex
         {
             bool result = false;
             string key = DictParserUtil.ParseString(prereq);
-            int num = DictParserUtil.ParseInt(prereq);
-            bool flag = DictParserUtil.ParseBool(prereq);
+            int duration = DictParserUtil.ParseInt(prereq);
+            bool expectElapsed = DictParserUtil.ParseBool(prereq);
             int timer = MonoBehaviourSingleton<UserManager>.instance.GetTimer(key, true, 0);
             // Plain int addition, so a very large start plus duration can overflow and wrap
             // negative.
-            int num2 = timer + num;
+            int endTime = timer + duration;
             int serverTime = MonoBehaviourSingleton<TimeManager>.instance.serverTime;
-            result = ((!flag) ? (timer == 0 || num2 > serverTime) : (timer > 0 && num2 <= serverTime));
+            result = ((!expectElapsed) ? (timer == 0 || endTime > serverTime) : (timer > 0 && endTime <= serverTime));
             return result;
         }
 
@@ -284,7 +283,7 @@ namespace Alvedex
         private static bool CheckStatValue(Dictionary<string, object> prereq)
         {
             bool result = false;
-            BigInteger b = DictParserUtil.ParseBigInt(prereq);
+            BigInteger requiredAmount = DictParserUtil.ParseBigInt(prereq);
             string statType = DictParserUtil.ParseStatType(prereq);
             string statName = DictParserUtil.ParseStatName(prereq);
             BigInteger statValue = null;
@@ -296,7 +295,7 @@ namespace Alvedex
             {
                 statValue = MonoBehaviourSingleton<UserManager>.instance.GetSavedStatValue(statType, statName);
             }
-            if (statValue != null && statValue >= b)
+            if (statValue != null && statValue >= requiredAmount)
             {
                 result = true;
             }
@@ -314,20 +313,20 @@ namespace Alvedex
         /// </summary>
         private static bool CheckHasAlignment(Dictionary<string, object> prereq)
         {
-            string text = DictParserUtil.ParseString(prereq);
-            if (text == "any")
+            string alignment = DictParserUtil.ParseString(prereq);
+            if (alignment == "any")
             {
                 return MonoBehaviourSingleton<CandidateManager>.instance.HasAnyAlignment();
             }
-            return MonoBehaviourSingleton<CandidateManager>.instance.HasAlignment(text);
+            return MonoBehaviourSingleton<CandidateManager>.instance.HasAlignment(alignment);
         }
 
         private static bool CheckInvestmentAmount(Dictionary<string, object> prereq)
         {
-            string type = DictParserUtil.ParseInvestment(prereq);
-            int investmentAmount = MonoBehaviourSingleton<InvestmentManager>.instance.GetInvestmentAmount(type);
-            int b = DictParserUtil.ParseInt(prereq);
-            return investmentAmount >= b;
+            string investmentName = DictParserUtil.ParseInvestment(prereq);
+            int investmentAmount = MonoBehaviourSingleton<InvestmentManager>.instance.GetInvestmentAmount(investmentName);
+            int requiredAmount = DictParserUtil.ParseInt(prereq);
+            return investmentAmount >= requiredAmount;
         }
 
         /// <summary>
@@ -336,34 +335,34 @@ namespace Alvedex
         /// </summary>
         private static bool CheckAlignmentInvestmentAmount(Dictionary<string, object> prereq)
         {
-            string value = DictParserUtil.ParseString(prereq);
-            int b = DictParserUtil.ParseInt(prereq);
-            int num = 0;
-            if (value == "all")
+            string alignment = DictParserUtil.ParseString(prereq);
+            int requiredAmount = DictParserUtil.ParseInt(prereq);
+            int totalAmount = 0;
+            if (alignment == "all")
             {
-                num = MonoBehaviourSingleton<InvestmentManager>.instance.GetAllInvestmentsAmount();
+                totalAmount = MonoBehaviourSingleton<InvestmentManager>.instance.GetAllInvestmentsAmount();
             }
             else
             {
                 List<InvestmentItemConfig> investmentConfigsByAlignment = MonoBehaviourSingleton<InvestmentManager>.instance.GetInvestmentConfigsByAlignment(new List<string>
                 {
-                    value
+                    alignment
                 });
                 if (investmentConfigsByAlignment != null)
                 {
                     foreach (InvestmentItemConfig investmentItemConfig in investmentConfigsByAlignment)
                     {
-                        num += MonoBehaviourSingleton<InvestmentManager>.instance.GetInvestmentAmount(investmentItemConfig.name);
+                        totalAmount += MonoBehaviourSingleton<InvestmentManager>.instance.GetInvestmentAmount(investmentItemConfig.name);
                     }
                 }
             }
-            return num >= b;
+            return totalAmount >= requiredAmount;
         }
 
         private static bool CheckStafferAmount(Dictionary<string, object> prereq)
         {
-            BigInteger b = DictParserUtil.ParseBigInt(prereq);
-            return MonoBehaviourSingleton<GameplayStatManager>.instance.GetGameplayStatValue("staffers") >= b;
+            BigInteger requiredAmount = DictParserUtil.ParseBigInt(prereq);
+            return MonoBehaviourSingleton<GameplayStatManager>.instance.GetGameplayStatValue("staffers") >= requiredAmount;
         }
 
         private static bool CheckPrestigeAmount(Dictionary<string, object> prereq)
@@ -374,27 +373,27 @@ namespace Alvedex
 
         private static bool CheckCandidateLevel(Dictionary<string, object> prereq)
         {
-            int b = DictParserUtil.ParseInt(prereq);
-            return MonoBehaviourSingleton<CandidateManager>.instance.GetCandidateLevel() >= b;
+            int requiredLevel = DictParserUtil.ParseInt(prereq);
+            return MonoBehaviourSingleton<CandidateManager>.instance.GetCandidateLevel() >= requiredLevel;
         }
 
         private static bool CheckCandidateGender(Dictionary<string, object> prereq)
         {
-            string b = DictParserUtil.ParseString(prereq);
-            return MonoBehaviourSingleton<CandidateManager>.instance.GetGender() == b;
+            string gender = DictParserUtil.ParseString(prereq);
+            return MonoBehaviourSingleton<CandidateManager>.instance.GetGender() == gender;
         }
 
         private static bool CheckTrophyAmount(Dictionary<string, object> prereq)
         {
-            int b = DictParserUtil.ParseInt(prereq);
-            return MonoBehaviourSingleton<TrophyManager>.instance.currTrophies >= b;
+            int requiredAmount = DictParserUtil.ParseInt(prereq);
+            return MonoBehaviourSingleton<TrophyManager>.instance.currTrophies >= requiredAmount;
         }
 
         private static bool CheckEndorsementAmount(Dictionary<string, object> prereq)
         {
             string name = DictParserUtil.ParseString(prereq);
-            int b = DictParserUtil.ParseInt(prereq);
-            return MonoBehaviourSingleton<EndorsementManager>.instance.GetEndorsementAmount(name) >= b;
+            int requiredAmount = DictParserUtil.ParseInt(prereq);
+            return MonoBehaviourSingleton<EndorsementManager>.instance.GetEndorsementAmount(name) >= requiredAmount;
         }
 
         /// <summary>
@@ -406,10 +405,10 @@ namespace Alvedex
             string result = string.Empty;
             if (prereq != null)
             {
-                string text = DictParserUtil.ParseType(prereq);
-                string text2 = "prereq_" + text;
-                Dictionary<string, string> dictionary = new Dictionary<string, string>();
-                switch (text)
+                string prereqType = DictParserUtil.ParseType(prereq);
+                string localizationKey = "prereq_" + prereqType;
+                Dictionary<string, string> replacements = new Dictionary<string, string>();
+                switch (prereqType)
                 {
                     // These types add no placeholders. Their text comes from the base key alone,
                     // and it still goes through the lookup after the switch.
@@ -434,92 +433,92 @@ namespace Alvedex
                     case "hasUpgrade":
                         {
                             string key = DictParserUtil.ParseString(prereq);
-                            dictionary.Add("upgrade", MonoBehaviourSingleton<LocalizationManager>.instance.GetText("upgrade_title_" + key, null));
+                            replacements.Add("upgrade", MonoBehaviourSingleton<LocalizationManager>.instance.GetText("upgrade_title_" + key, null));
                             break;
                         }
                     case "hasAlignment":
                         {
-                            string text3 = DictParserUtil.ParseString(prereq);
-                            dictionary.Add("alignment", AlignmentUtil.GetLocalizedAlignmentName(text3));
+                            string alignment = DictParserUtil.ParseString(prereq);
+                            replacements.Add("alignment", AlignmentUtil.GetLocalizedAlignmentName(alignment));
                             break;
                         }
                     case "investmentAmount":
                         {
                             string key = DictParserUtil.ParseInvestment(prereq);
-                            int num = DictParserUtil.ParseInt(prereq);
-                            dictionary.Add("investment", MonoBehaviourSingleton<InvestmentManager>.instance.GetLocalizedName(key));
+                            int amount = DictParserUtil.ParseInt(prereq);
+                            replacements.Add("investment", MonoBehaviourSingleton<InvestmentManager>.instance.GetLocalizedName(key));
                             // The "#,###,###" format yields an empty string for 0, so a zero
                             // amount leaves the placeholder blank.
-                            dictionary.Add("amount", num.ToString("#,###,###"));
+                            replacements.Add("amount", amount.ToString("#,###,###"));
                             break;
                         }
                     case "alignmentInvestmentAmount":
                         {
-                            string value = DictParserUtil.ParseString(prereq);
-                            int num2 = DictParserUtil.ParseInt(prereq);
-                            if (value == "all")
+                            string alignment = DictParserUtil.ParseString(prereq);
+                            int amount = DictParserUtil.ParseInt(prereq);
+                            if (alignment == "all")
                             {
                                 // The key switches to the "_all" variant, and no alignment
                                 // placeholder is added because no single alignment applies.
-                                text2 += "_all";
+                                localizationKey += "_all";
                             }
                             else
                             {
-                                dictionary.Add("alignment", AlignmentUtil.GetLocalizedAlignmentName(value));
+                                replacements.Add("alignment", AlignmentUtil.GetLocalizedAlignmentName(alignment));
                             }
-                            dictionary.Add("amount", num2.ToString("#,###,###"));
+                            replacements.Add("amount", amount.ToString("#,###,###"));
                             break;
                         }
                     case "stafferAmount":
                         {
-                            BigInteger bigInteger = DictParserUtil.ParseBigInt(prereq);
-                            dictionary.Add("amount", BigIntegerUtil.Abbreviate(bigInteger, 3, true));
+                            BigInteger amount = DictParserUtil.ParseBigInt(prereq);
+                            replacements.Add("amount", BigIntegerUtil.Abbreviate(amount, 3, true));
                             break;
                         }
                     case "prestigeAmount":
                         {
-                            BigInteger bigInteger2 = DictParserUtil.ParseBigInt(prereq);
-                            dictionary.Add("amount", BigIntegerUtil.Abbreviate(bigInteger2, 3, true));
+                            BigInteger amount = DictParserUtil.ParseBigInt(prereq);
+                            replacements.Add("amount", BigIntegerUtil.Abbreviate(amount, 3, true));
                             break;
                         }
                     case "candidateLevel":
                         {
-                            int num3 = DictParserUtil.ParseInt(prereq);
-                            dictionary.Add("seatName", MonoBehaviourSingleton<CandidateManager>.instance.GetSeatNameLocalized(num3));
-                            dictionary.Add("seatNumber", num3.ToString());
+                            int level = DictParserUtil.ParseInt(prereq);
+                            replacements.Add("seatName", MonoBehaviourSingleton<CandidateManager>.instance.GetSeatNameLocalized(level));
+                            replacements.Add("seatNumber", level.ToString());
                             break;
                         }
                     case "candidateGender":
                         {
-                            string text4 = DictParserUtil.ParseString(prereq);
-                            dictionary.Add("gender", MonoBehaviourSingleton<LocalizationManager>.instance.GetText("gender_name_" + text4, null));
+                            string gender = DictParserUtil.ParseString(prereq);
+                            replacements.Add("gender", MonoBehaviourSingleton<LocalizationManager>.instance.GetText("gender_name_" + gender, null));
                             break;
                         }
                     case "trophyAmount":
                         {
-                            int num4 = DictParserUtil.ParseInt(prereq);
-                            dictionary.Add("amount", num4.ToString("#,###,###"));
+                            int amount = DictParserUtil.ParseInt(prereq);
+                            replacements.Add("amount", amount.ToString("#,###,###"));
                             break;
                         }
                     case "endorsementAmount":
                         {
                             string key = DictParserUtil.ParseString(prereq);
-                            int num5 = DictParserUtil.ParseInt(prereq);
+                            int amount = DictParserUtil.ParseInt(prereq);
                             // Only an amount of exactly 1 uses the "_singular" key. Zero and
                             // negative amounts take "_plural", for example
                             // "prereq_endorsementAmount_plural".
-                            text2 += ((num5 != 1) ? "_plural" : "_singular");
-                            dictionary.Add("endorsement", MonoBehaviourSingleton<LocalizationManager>.instance.GetText("endorsement_name_" + key, null));
-                            dictionary.Add("amount", num5.ToString("#,###,###"));
+                            localizationKey += ((amount != 1) ? "_plural" : "_singular");
+                            replacements.Add("endorsement", MonoBehaviourSingleton<LocalizationManager>.instance.GetText("endorsement_name_" + key, null));
+                            replacements.Add("amount", amount.ToString("#,###,###"));
                             break;
                         }
                     default:
                         // The lookup still runs after an unknown type, using the base key with no
                         // placeholders.
-                        Debug.LogError("Unknown prerequisite type " + text);
+                        Debug.LogError("Unknown prerequisite type " + prereqType);
                         break;
                 }
-                result = MonoBehaviourSingleton<LocalizationManager>.instance.GetText(text2, dictionary);
+                result = MonoBehaviourSingleton<LocalizationManager>.instance.GetText(localizationKey, replacements);
             }
             return result;
         }

@@ -17,10 +17,10 @@ namespace Alvedex
             {
                 if (reward.parameters != null)
                 {
-                    object obj = null;
-                    if (reward.parameters.TryGetValue("name", out obj))
+                    object value = null;
+                    if (reward.parameters.TryGetValue("name", out value))
                     {
-                        result = (obj as string);
+                        result = (value as string);
                     }
                 }
             }
@@ -96,10 +96,10 @@ namespace Alvedex
             {
                 if (reward.parameters != null)
                 {
-                    object obj = null;
-                    if (reward.parameters.TryGetValue("resourceType", out obj))
+                    object value = null;
+                    if (reward.parameters.TryGetValue("resourceType", out value))
                     {
-                        result = (obj as string);
+                        result = (value as string);
                     }
                 }
             }
@@ -161,7 +161,7 @@ namespace Alvedex
         /// </summary>
         public static Dictionary<string, BigInteger> GetAllResourceRewardAmounts(IList<RewardConfig> rewards)
         {
-            Dictionary<string, BigInteger> dictionary = new Dictionary<string, BigInteger>();
+            Dictionary<string, BigInteger> amounts = new Dictionary<string, BigInteger>();
             if (rewards != null)
             {
                 foreach (RewardConfig reward in rewards)
@@ -174,13 +174,13 @@ namespace Alvedex
                             BigInteger resourceRewardAmount = RewardHelper.GetResourceRewardAmount(reward);
                             if (resourceRewardAmount != null && resourceRewardAmount > new BigInteger(0L))
                             {
-                                dictionary.Add(resourceRewardType, resourceRewardAmount);
+                                amounts.Add(resourceRewardType, resourceRewardAmount);
                             }
                         }
                     }
                 }
             }
-            return dictionary;
+            return amounts;
         }
 
         public static int GetTimeWarpRewardPeriod(RewardConfig reward)
@@ -246,8 +246,8 @@ namespace Alvedex
                 string rewardDialogTextKey = RewardHelper.GetRewardDialogTextKey(reward);
                 if (rewardDialogTextKey != null)
                 {
-                    string text = MonoBehaviourSingleton<LocalizationManager>.instance.GetText(rewardDialogTextKey, null);
-                    DialogHelper.DisplayFancyAlert(UncleSamState.Neutral_Hatsoff, text, null);
+                    string message = MonoBehaviourSingleton<LocalizationManager>.instance.GetText(rewardDialogTextKey, null);
+                    DialogHelper.DisplayFancyAlert(UncleSamState.Neutral_Hatsoff, message, null);
                 }
             }
             else
@@ -313,8 +313,8 @@ namespace Alvedex
                         {
                             string itemRewardName = RewardHelper.GetItemRewardName(reward);
                             int itemRewardCount = RewardHelper.GetItemRewardCount(reward);
-                            string text = (itemRewardCount <= 0) ? string.Empty : itemRewardCount.ToString();
-                            result = "+" + text + " " + itemRewardName;
+                            string countText = (itemRewardCount <= 0) ? string.Empty : itemRewardCount.ToString();
+                            result = "+" + countText + " " + itemRewardName;
                             break;
                         }
                     case RewardType.Resource:
@@ -328,8 +328,8 @@ namespace Alvedex
                         }
                     case RewardType.TimeWarp:
                         {
-                            BigInteger bigInteger = (BigInteger)RewardHelper.GetTimeWarpRewardPeriod(reward);
-                            result = "TimeWarp " + bigInteger.ToString();
+                            BigInteger period = RewardHelper.GetTimeWarpRewardPeriod(reward);
+                            result = "TimeWarp " + period.ToString();
                             break;
                         }
                     default:
@@ -353,16 +353,16 @@ namespace Alvedex
             string result = string.Empty;
             if (rewards != null)
             {
-                List<string> list = new List<string>();
+                List<string> summaries = new List<string>();
                 foreach (RewardConfig reward in rewards)
                 {
-                    string value = RewardHelper.SummarizeReward(reward);
-                    if (!string.IsNullOrEmpty(value))
+                    string summary = RewardHelper.SummarizeReward(reward);
+                    if (!string.IsNullOrEmpty(summary))
                     {
-                        list.Add(value);
+                        summaries.Add(summary);
                     }
                 }
-                result = string.Join(", ", list.ToArray());
+                result = string.Join(", ", summaries.ToArray());
             }
             return result;
         }
@@ -375,10 +375,10 @@ namespace Alvedex
         {
             if (reward != null && reward.parameters != null)
             {
-                object obj = null;
-                if (reward.parameters.TryGetValue("rewardTextKey", out obj))
+                object value = null;
+                if (reward.parameters.TryGetValue("rewardTextKey", out value))
                 {
-                    return obj as string;
+                    return value as string;
                 }
             }
             return null;

@@ -115,8 +115,8 @@ namespace Alvedex
                     };
                     if (PlatformUtil.isWeb)
                     {
-                        long value = Convert.ToInt64((string)MonoBehaviourSingleton<EnvironmentManager>.instance.GetConfigValue("kongregate")["webGameId"]);
-                        SystemInfoHelper.m_versionInfo.Add("webGameId", value.ToString());
+                        long webGameId = Convert.ToInt64((string)MonoBehaviourSingleton<EnvironmentManager>.instance.GetConfigValue("kongregate")["webGameId"]);
+                        SystemInfoHelper.m_versionInfo.Add("webGameId", webGameId.ToString());
                     }
                 }
                 return SystemInfoHelper.m_versionInfo;
