@@ -67,8 +67,7 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
 
     public bool IsUniqueResource(string resource)
     {
-        bool hasValue = assetManifest.ContainsKey(resource);
-        return hasValue;
+        return assetManifest.ContainsKey(resource);
     }
 
     // update the database after bundles have been loaded
@@ -362,13 +361,13 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
 
     private void ParseBundleAssets(string bundleName, string[] data)
     {
-        foreach (string str in data)
+        foreach (string assetPath in data)
         {
-            string newStr = FormatAssetName(str);
+            string lowerCasePath = FormatAssetName(assetPath);
             // Contains rather than EndsWith, so "a.json.bak" also counts as a config.
-            if (Path.GetFileName(newStr).Contains(".json") || Path.GetFileName(newStr).Contains(".csv"))
+            if (Path.GetFileName(lowerCasePath).Contains(".json") || Path.GetFileName(lowerCasePath).Contains(".csv"))
             {
-                string filename = Path.GetFileNameWithoutExtension(newStr);
+                string filename = Path.GetFileNameWithoutExtension(lowerCasePath);
                 if (!rawConfigs.ContainsKey(filename))
                 {
                     rawConfigs.Add(filename, bundleName);
@@ -378,15 +377,15 @@ public class AssetBundleManager : MonoBehaviourSingleton<AssetBundleManager>
                     rawConfigs[filename] = bundleName;
                 }
             }
-            else if (Path.GetFileName(newStr).Contains(".tga") ||
-                Path.GetFileName(newStr).Contains(".png") ||
-                Path.GetFileName(newStr).Contains(".jpg") ||
-                Path.GetFileName(newStr).Contains(".prefab") || Path.GetFileName(newStr).Contains(".mp3"))
+            else if (Path.GetFileName(lowerCasePath).Contains(".tga") ||
+                Path.GetFileName(lowerCasePath).Contains(".png") ||
+                Path.GetFileName(lowerCasePath).Contains(".jpg") ||
+                Path.GetFileName(lowerCasePath).Contains(".prefab") || Path.GetFileName(lowerCasePath).Contains(".mp3"))
             {
                 // First bundle wins for assets, unlike configs above.
-                if (!assetManifest.ContainsKey(Path.GetFileNameWithoutExtension(newStr)))
+                if (!assetManifest.ContainsKey(Path.GetFileNameWithoutExtension(lowerCasePath)))
                 {
-                    assetManifest.Add(Path.GetFileNameWithoutExtension(newStr), bundleName);
+                    assetManifest.Add(Path.GetFileNameWithoutExtension(lowerCasePath), bundleName);
                 }
             }
         }

@@ -295,8 +295,7 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager>
         FadeConservativeMusic(0f);
         FadeLiberalMusic(0f);
         // int Range excludes the upper bound, giving 0 or 1 with equal odds.
-        var temp = UnityEngine.Random.Range(0, 2);
-        if (temp == 0)
+        if (UnityEngine.Random.Range(0, 2) == 0)
         {
             FadeIdleMusic1(1f);
             FadeIdleMusic2(0f);

@@ -286,17 +286,17 @@ public class BaseDialog : MonoBehaviour
             Selectable[] selectableComponents = this.dialogRoot.GetComponentsInChildren<Selectable>();
             foreach (Selectable selectable in selectableComponents)
             {
-                bool isClosebutton = false;
+                bool isCloseButton = false;
                 if (!disableCloseButton)
                 {
                     // The close button can be kept usable, whether it belongs to the dialog or to
                     // its frame.
                     if (selectable == this.closeButton || (m_frame && selectable == m_frame.closeButton))
                     {
-                        isClosebutton = true;
+                        isCloseButton = true;
                     }
                 }
-                if (disableCloseButton || !isClosebutton)
+                if (disableCloseButton || !isCloseButton)
                 {
                     // Controls that were already non-interactable are not recorded, so re-enabling
                     // leaves them disabled.

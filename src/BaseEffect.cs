@@ -59,10 +59,10 @@ public class BaseEffect {
         T value;
         value = default(T);
 
-        Object obj;
-        if (options.TryGetValue(optionName, out obj)) {
+        Object rawValue;
+        if (options.TryGetValue(optionName, out rawValue)) {
             try {
-                value = (T)Convert.ChangeType(obj, typeof(T));
+                value = (T)Convert.ChangeType(rawValue, typeof(T));
             } catch (InvalidCastException) {
                 UnityEngine.Debug.LogError("Exception getting option " + optionName + ".");
                 value = default(T);
@@ -153,9 +153,9 @@ public class BaseEffect {
 
         // JSON lists arrive as JArray, and a round trip through JSON turns them into a plain
         // string list. A missing option gives null.
-        JArray arr = GetOption<JArray>("investments");
-        if (arr != null) {
-            investments = JsonConvert.DeserializeObject<List<string>>(JsonConvert.SerializeObject(arr));
+        JArray investmentArray = GetOption<JArray>("investments");
+        if (investmentArray != null) {
+            investments = JsonConvert.DeserializeObject<List<string>>(JsonConvert.SerializeObject(investmentArray));
         }
 
         return investments;

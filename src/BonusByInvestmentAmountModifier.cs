@@ -43,8 +43,7 @@ public class BonusByInvestmentAmountModifier : GameplayStatModifier
         {
             return MonoBehaviourSingleton<InvestmentManager>.instance.GetAllInvestmentsAmount();
         }
-        int investmentAmount = MonoBehaviourSingleton<InvestmentManager>.instance.GetInvestmentAmount(investmentName);
-        return investmentAmount;
+        return MonoBehaviourSingleton<InvestmentManager>.instance.GetInvestmentAmount(investmentName);
     }
 
     public static float GetBonusBoost(string investmentName, float chunkBonus, int chunkSize = 1)

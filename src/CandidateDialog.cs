@@ -321,8 +321,8 @@ public class CandidateDialog : BaseDialog
                     // The old candidate is destroyed before the new one is added, so the wrapper
                     // only ever holds one candidate.
                     GameObjectUtil.DestroyChildren(candidateSpriteWrapper);
-                    GameObject instance = UIUtil.AddChild(candidateSpriteWrapper.gameObject, candidatePrefab);
-                    m_candidateAnimator = instance.GetComponent<Animator>();
+                    GameObject candidateObject = UIUtil.AddChild(candidateSpriteWrapper.gameObject, candidatePrefab);
+                    m_candidateAnimator = candidateObject.GetComponent<Animator>();
                     // The prefab's name is stored rather than candidatePrefabName. The skip check
                     // above only matches when the two are equal.
                     m_displayedPrefabName = candidatePrefab.name;
@@ -346,8 +346,8 @@ public class CandidateDialog : BaseDialog
                 {
                     foreach (CandidateItemConfig candidateConfig in candidates)
                     {
-                        GameObject instance = UIUtil.AddChild(selectCandidateGridLayoutGroup.gameObject, selectCandidateGridItemPrefab);
-                        SelectCandidateGridItem item = instance.GetComponent<SelectCandidateGridItem>();
+                        GameObject gridItemObject = UIUtil.AddChild(selectCandidateGridLayoutGroup.gameObject, selectCandidateGridItemPrefab);
+                        SelectCandidateGridItem item = gridItemObject.GetComponent<SelectCandidateGridItem>();
 
                         if (item != null)
                         {
@@ -424,7 +424,7 @@ public class CandidateDialog : BaseDialog
 
             if (electionFooter != null)
             {
-                var text = string.Empty;
+                var footerText = string.Empty;
                 // The footer shows text only during an activated user event. Otherwise it is
                 // cleared.
                 if (GameManager.instance.gameMode == GameMode.UserEvent && UserEventManager.instance.HasActivatedEvent())
@@ -437,10 +437,10 @@ public class CandidateDialog : BaseDialog
                     // no new dictionary.
                     m_cachedElectionFooterReplacements["amount"] = electionEventResource.Abbreviate(3);
                     m_cachedElectionFooterReplacements["currency"] = LocalizationManager.instance.GetResourceName("Event");
-                    text = LocalizationManager.instance.GetText(textKey, m_cachedElectionFooterReplacements);
+                    footerText = LocalizationManager.instance.GetText(textKey, m_cachedElectionFooterReplacements);
                 }
 
-                electionFooter.text = text;
+                electionFooter.text = footerText;
             }
         }
 
@@ -495,8 +495,8 @@ public class CandidateDialog : BaseDialog
 
             foreach (SpellConfig spellConfig in unlockedSpellConfigs)
             {
-                GameObject instance = UIUtil.AddChild(spellsGridLayoutGroup.gameObject, spellGridItemPrefab);
-                SpellGridItem spellGridItem = instance.GetComponent<SpellGridItem>();
+                GameObject spellItemObject = UIUtil.AddChild(spellsGridLayoutGroup.gameObject, spellGridItemPrefab);
+                SpellGridItem spellGridItem = spellItemObject.GetComponent<SpellGridItem>();
 
                 if (spellGridItem != null)
                 {

@@ -481,8 +481,8 @@ public class CandidateManager : MonoBehaviourSingleton<CandidateManager>
         int candidateLevelNow = GetCandidateLevel();
 
         // Track highest election won
-        BigInteger allHigestElectionWon = MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllMaxValue("candidate_elected");
-        if (candidateLevelNow > allHigestElectionWon)
+        BigInteger allHighestElectionWon = MonoBehaviourSingleton<UserManager>.instance.GetSavedStatAllMaxValue("candidate_elected");
+        if (candidateLevelNow > allHighestElectionWon)
         {
             PlayPrestigeAnalyticsEvent analyticsEvent = new PlayPrestigeAnalyticsEvent
             {

@@ -120,8 +120,8 @@ public class CandidateProgressPanel : MonoBehaviour {
       if ( gridItemPrefab && numGridItems > 0 ) {
         // Centers the current level, e.g. 7 items gives offset 3, so level 10 shows 7..13; near
         // level 0 the window is clamped and starts at 0.
-        int constant = Mathf.FloorToInt( numGridItems / 2.0f );
-        m_firstGridItemLevel = Mathf.Max( candidateLevel - constant, 0 );
+        int centerGridItemOffset = Mathf.FloorToInt( numGridItems / 2.0f );
+        m_firstGridItemLevel = Mathf.Max( candidateLevel - centerGridItemOffset, 0 );
         m_lastGridItemLevel = m_firstGridItemLevel + ( numGridItems - 1 );
         for ( int i = m_firstGridItemLevel; i <= m_lastGridItemLevel; ++i ) {
           AddGridItem( i );

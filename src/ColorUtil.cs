@@ -8,8 +8,7 @@ public class ColorUtil
     /// </summary>
     public static string ColorToHex(Color32 color)
     {
-        string text = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-        return text;
+        return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
     /// <summary>
     /// Expects at least six hex characters with no leading '#'. Alpha is always 255, and extra

@@ -52,8 +52,8 @@ public class DebugUtil
     /// <summary>
     /// Not conditional: this logs in every build and serializes the whole object, however large.
     /// </summary>
-    public static void LogObject(object obj)
+    public static void LogObject(object value)
     {
-        Debug.Log(JsonConvert.SerializeObject(obj, Formatting.Indented, JsonUtil.converters));
+        Debug.Log(JsonConvert.SerializeObject(value, Formatting.Indented, JsonUtil.converters));
     }
 }

@@ -119,13 +119,13 @@ public class DialogGrid : MonoBehaviour {
 		// Grid order is assumed to match the snap index, so the child at position index is the one
 		// shown.
 		foreach(DialogGridItem gridItem in gridItems) {
-			bool enabled = false;
+			bool isShown = false;
 			if(index == gridIndex++) {
-				enabled = true;
+				isShown = true;
 			}
 			Graphic[] graphicChildren = gridItem.GetComponentsInChildren<Graphic>();
-			foreach(Graphic g in graphicChildren) {
-				g.enabled = enabled;
+			foreach(Graphic graphic in graphicChildren) {
+				graphic.enabled = isShown;
 			}
 		}
 	}
@@ -135,8 +135,8 @@ public class DialogGrid : MonoBehaviour {
 		foreach(DialogGridItem gridItem in gridItems) {
 			if(!gridItem.gameObject.activeInHierarchy) gridItem.gameObject.SetActive(true);
 			// Undoes DisableOffScreenDialogs too.
-			foreach(Graphic g in gridItem.GetComponentsInChildren<Graphic>()) {
-				g.enabled = true;
+			foreach(Graphic graphic in gridItem.GetComponentsInChildren<Graphic>()) {
+				graphic.enabled = true;
 			}
 		}
 	}

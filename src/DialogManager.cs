@@ -229,12 +229,12 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
                                 if (parentRt.rect.width > dialog.maxWidth)
                                 {
                                     // Use layout element to cap max width.
-                                    LayoutElement le = dialog.dialogRoot.GetOrCreateComponent<LayoutElement>();
-                                    le.preferredWidth = dialog.maxWidth;
+                                    LayoutElement layoutElement = dialog.dialogRoot.GetOrCreateComponent<LayoutElement>();
+                                    layoutElement.preferredWidth = dialog.maxWidth;
 
                                     // Add content size fitter.
-                                    ContentSizeFitter csf = dialog.dialogRoot.GetOrCreateComponent<ContentSizeFitter>();
-                                    csf.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
+                                    ContentSizeFitter sizeFitter = dialog.dialogRoot.GetOrCreateComponent<ContentSizeFitter>();
+                                    sizeFitter.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
                                 }
                             }
                         }
@@ -249,12 +249,12 @@ public class DialogManager : MonoBehaviourSingleton<DialogManager>
                                 if (parentRt.rect.height > dialog.maxHeight)
                                 {
                                     // Use layout element to cap max height.
-                                    LayoutElement le = dialog.dialogRoot.GetOrCreateComponent<LayoutElement>();
-                                    le.preferredHeight = dialog.maxHeight;
+                                    LayoutElement layoutElement = dialog.dialogRoot.GetOrCreateComponent<LayoutElement>();
+                                    layoutElement.preferredHeight = dialog.maxHeight;
 
                                     // Add content size fitter.
-                                    ContentSizeFitter csf = dialog.dialogRoot.GetOrCreateComponent<ContentSizeFitter>();
-                                    csf.verticalFit = ContentSizeFitter.FitMode.PreferredSize;
+                                    ContentSizeFitter sizeFitter = dialog.dialogRoot.GetOrCreateComponent<ContentSizeFitter>();
+                                    sizeFitter.verticalFit = ContentSizeFitter.FitMode.PreferredSize;
                                 }
                             }
                         }
