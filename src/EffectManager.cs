@@ -16,8 +16,8 @@ public class EffectManager : MonoBehaviourSingleton<EffectManager> {
 
     public void Clear() {
         // Iterate a snapshot so the list can change while each effect removes itself.
-        BaseEffect[] array = appliedEffects.ToArray();
-        foreach (BaseEffect effect in array) {
+        BaseEffect[] effectsSnapshot = appliedEffects.ToArray();
+        foreach (BaseEffect effect in effectsSnapshot) {
             effect.Remove();
         }
         appliedEffects.Clear();
@@ -155,8 +155,8 @@ public class EffectManager : MonoBehaviourSingleton<EffectManager> {
         if (effects != null) {
             // Iterate a copy because the caller's list may be the live type-index list, which
             // RemoveEffect shrinks on each pass.
-            BaseEffect[] array = effects.ToArray();
-            foreach (BaseEffect effect in array) {
+            BaseEffect[] effectsCopy = effects.ToArray();
+            foreach (BaseEffect effect in effectsCopy) {
                 RemoveEffect(effect);
             }
         }

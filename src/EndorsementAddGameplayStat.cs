@@ -29,7 +29,6 @@ public class EndorsementAddGameplayStat : EndorsementEffect {
         data.Add("perLevelBonus", perLevelBonus.ToString("#,##0.##"));
         data.Add("totalBonus", totalBonus.ToString("#,##0.##"));
 
-        string desc = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("effect_desc_endorsement_add_gameplay_stat_" + stat, data);
-        return desc;
+        return MonoBehaviourSingleton<LocalizationManager>.instance.GetText("effect_desc_endorsement_add_gameplay_stat_" + stat, data);
     }
 }

@@ -23,9 +23,9 @@ public class EndorsementInvestmentBonusByInvestmentAmount : EndorsementEffect
         List<string> investments = GetOptionInvestments();
         if (investments != null)
         {
-            foreach (var i in investments)
+            foreach (var investmentName in investments)
             {
-                string stat = StatUtil.GetInvestmentBonusStatName(i);
+                string stat = StatUtil.GetInvestmentBonusStatName(investmentName);
                 MonoBehaviourSingleton<GameplayStatManager>.instance.AddGameplayStatMultiplier(stat, modifier);
             }
         }
@@ -36,9 +36,9 @@ public class EndorsementInvestmentBonusByInvestmentAmount : EndorsementEffect
         List<string> investments = GetOptionInvestments();
         if (investments != null)
         {
-            foreach (var i in investments)
+            foreach (var investmentName in investments)
             {
-                string stat = StatUtil.GetInvestmentBonusStatName(i);
+                string stat = StatUtil.GetInvestmentBonusStatName(investmentName);
                 // Removal goes by effect id, so every multiplier this effect added to that stat is
                 // removed together.
                 MonoBehaviourSingleton<GameplayStatManager>.instance.RemoveGameplayStatMultipliersWithId(stat, id);
@@ -84,9 +84,9 @@ public class EndorsementInvestmentBonusByStafferAmount : EndorsementEffect
         List<string> investments = GetOptionInvestments();
         if (investments != null)
         {
-            foreach (var i in investments)
+            foreach (var investmentName in investments)
             {
-                string stat = StatUtil.GetInvestmentBonusStatName(i);
+                string stat = StatUtil.GetInvestmentBonusStatName(investmentName);
                 MonoBehaviourSingleton<GameplayStatManager>.instance.AddGameplayStatMultiplier(stat, modifier);
             }
         }
@@ -97,9 +97,9 @@ public class EndorsementInvestmentBonusByStafferAmount : EndorsementEffect
         List<string> investments = GetOptionInvestments();
         if (investments != null)
         {
-            foreach (var i in investments)
+            foreach (var investmentName in investments)
             {
-                string stat = StatUtil.GetInvestmentBonusStatName(i);
+                string stat = StatUtil.GetInvestmentBonusStatName(investmentName);
                 MonoBehaviourSingleton<GameplayStatManager>.instance.RemoveGameplayStatMultipliersWithId(stat, id);
             }
         }
@@ -140,9 +140,9 @@ public class EndorsementInvestmentBonusByTrophyCount : EndorsementEffect
         List<string> investments = GetOptionInvestments();
         if (investments != null)
         {
-            foreach (var i in investments)
+            foreach (var investmentName in investments)
             {
-                string stat = StatUtil.GetInvestmentBonusStatName(i);
+                string stat = StatUtil.GetInvestmentBonusStatName(investmentName);
                 MonoBehaviourSingleton<GameplayStatManager>.instance.AddGameplayStatMultiplier(stat, modifier);
             }
         }
@@ -153,9 +153,9 @@ public class EndorsementInvestmentBonusByTrophyCount : EndorsementEffect
         List<string> investments = GetOptionInvestments();
         if (investments != null)
         {
-            foreach (var i in investments)
+            foreach (var investmentName in investments)
             {
-                string stat = StatUtil.GetInvestmentBonusStatName(i);
+                string stat = StatUtil.GetInvestmentBonusStatName(investmentName);
                 MonoBehaviourSingleton<GameplayStatManager>.instance.RemoveGameplayStatMultipliersWithId(stat, id);
             }
         }
@@ -201,9 +201,9 @@ public class EndorsementInvestmentCost : EndorsementEffect
         List<string> investments = GetOptionInvestments();
         if (investments != null)
         {
-            foreach (var i in investments)
+            foreach (var investmentName in investments)
             {
-                string stat = StatUtil.GetInvestmentCostStatName(i);
+                string stat = StatUtil.GetInvestmentCostStatName(investmentName);
                 MonoBehaviourSingleton<GameplayStatManager>.instance.AddGameplayStatMultiplier(stat, modifier);
             }
         }
@@ -214,9 +214,9 @@ public class EndorsementInvestmentCost : EndorsementEffect
         List<string> investments = GetOptionInvestments();
         if (investments != null)
         {
-            foreach (var i in investments)
+            foreach (var investmentName in investments)
             {
-                string stat = StatUtil.GetInvestmentCostStatName(i);
+                string stat = StatUtil.GetInvestmentCostStatName(investmentName);
                 MonoBehaviourSingleton<GameplayStatManager>.instance.RemoveGameplayStatMultipliersWithId(stat, id);
             }
         }
@@ -271,9 +271,9 @@ public class EndorsementInvestmentTime : EndorsementEffect
         List<string> investments = GetOptionInvestments();
         if (investments != null)
         {
-            foreach (var i in investments)
+            foreach (var investmentName in investments)
             {
-                MonoBehaviourSingleton<InvestmentManager>.instance.AddInvestmentTimeModifier(i, id, percent);
+                MonoBehaviourSingleton<InvestmentManager>.instance.AddInvestmentTimeModifier(investmentName, id, percent);
             }
         }
     }
@@ -283,9 +283,9 @@ public class EndorsementInvestmentTime : EndorsementEffect
         List<string> investments = GetOptionInvestments();
         if (investments != null)
         {
-            foreach (var i in investments)
+            foreach (var investmentName in investments)
             {
-                MonoBehaviourSingleton<InvestmentManager>.instance.RemoveInvestmentTimeModifier(i, id);
+                MonoBehaviourSingleton<InvestmentManager>.instance.RemoveInvestmentTimeModifier(investmentName, id);
             }
         }
     }
@@ -356,9 +356,7 @@ public class EndorsementMultiplyGameplayStat : EndorsementEffect
         args.Add("totalPercent", totalPercent.ToString("#,##0.##"));
         // The stat name is appended to the key, so each stat this effect can target needs its own
         // localization entry.
-        string line = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("effect_desc_endorsement_multiply_gameplay_stat_" + stat, args);
-
-        return line;
+        return MonoBehaviourSingleton<LocalizationManager>.instance.GetText("effect_desc_endorsement_multiply_gameplay_stat_" + stat, args);
     }
 
 }

@@ -370,8 +370,8 @@ public class EndorsementManager : MonoBehaviourSingleton<EndorsementManager>
                 if (currentSkillLevel < skillConfig.levels.Count)
                 {
                     int availablePoints = GetAvailablePoints();
-                    int nextSkillLevel = skillConfig.levels[currentSkillLevel];
-                    return availablePoints >= nextSkillLevel;
+                    int nextLevelCost = skillConfig.levels[currentSkillLevel];
+                    return availablePoints >= nextLevelCost;
                 }
             }
         }
@@ -535,13 +535,13 @@ public class EndorsementManager : MonoBehaviourSingleton<EndorsementManager>
 
         // The requirement for the next level is levels[current]. From level 0, levels[0] is
         // checked.
-        int nextSkillLevel = skillConfig.levels[currentSkillLevel];
+        int nextLevelCost = skillConfig.levels[currentSkillLevel];
 
         int availablePoints = GetAvailablePoints();
 
-        if (availablePoints < nextSkillLevel)
+        if (availablePoints < nextLevelCost)
         {
-            Debug.LogError("skill requires " + nextSkillLevel + " points, but only " + availablePoints + " points are available.");
+            Debug.LogError("skill requires " + nextLevelCost + " points, but only " + availablePoints + " points are available.");
             return false;
         }
 
@@ -782,15 +782,15 @@ public class EndorsementManager : MonoBehaviourSingleton<EndorsementManager>
     /// </summary>
     public List<EndorsementItemConfig> GetEndorsementItemConfigsByAlignment(string targetAlignment)
     {
-        List<EndorsementItemConfig> skillConfigs = new List<EndorsementItemConfig>();
+        List<EndorsementItemConfig> matchingConfigs = new List<EndorsementItemConfig>();
         foreach (EndorsementItemConfig endorsementConfig in endorsementItemConfigs)
         {
             if (endorsementConfig.alignment == targetAlignment)
             {
-                skillConfigs.Add(endorsementConfig);
+                matchingConfigs.Add(endorsementConfig);
             }
         }
 
-        return skillConfigs;
+        return matchingConfigs;
     }
 }
