@@ -159,7 +159,7 @@ public class IdleManager : MonoBehaviourSingleton<IdleManager>
 
                 if(stafferBonusStat != null)
                 {
-                    var totalPointsChange = stafferBonusStat.ApplyStafferBonus((BigInteger)idleTime);
+                    var totalPointsChange = stafferBonusStat.ApplyStafferBonus(idleTime);
                     if (onStaffersClickCallbacks != null)
                     {
                         onStaffersClickCallbacks(totalPointsChange);
@@ -357,7 +357,7 @@ public class IdleManager : MonoBehaviourSingleton<IdleManager>
 
             if(stafferBonusStat != null)
             {
-                BigInteger stafferPointsDelta = stafferBonusStat.ApplyStafferBonus((BigInteger)chunkDuration);
+                BigInteger stafferPointsDelta = stafferBonusStat.ApplyStafferBonus(chunkDuration);
 
                 if(stafferPointsDelta != null)
                     pointsDelta += stafferPointsDelta;
@@ -399,7 +399,7 @@ public class IdleManager : MonoBehaviourSingleton<IdleManager>
 
             if(stafferBonusStat != null)
             {
-                var stafferPointsDelta = stafferBonusStat.CalculateStafferBonus((BigInteger)timeWarpDuration);
+                var stafferPointsDelta = stafferBonusStat.CalculateStafferBonus(timeWarpDuration);
                 if(stafferPointsDelta != null)
                     pointsDelta += stafferPointsDelta;
             }
@@ -440,7 +440,7 @@ public class IdleManager : MonoBehaviourSingleton<IdleManager>
 
             if(stafferBonusStat != null)
             {
-                BigInteger stafferPointsDelta = stafferBonusStat.ApplyStafferBonus((BigInteger)timeWarpDuration);
+                BigInteger stafferPointsDelta = stafferBonusStat.ApplyStafferBonus(timeWarpDuration);
 
                 if(stafferPointsDelta != null)
                     pointsDelta += stafferPointsDelta;

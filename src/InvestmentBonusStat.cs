@@ -65,8 +65,7 @@ public class InvestmentBonusStat : GameplayStat
 
                 // Multiplying then dividing by the bloat factor cancels out for whole tick counts;
                 // result is statValue * tickCount.
-                Alvedex.BigInteger bonusAfterProdInvestment = (statValue * bloatedTickCount) / PRODUCTION_BLOAT_FACTOR;
-                bonus = bonusAfterProdInvestment;
+                bonus = (statValue * bloatedTickCount) / PRODUCTION_BLOAT_FACTOR;
             }
         }
 
@@ -91,8 +90,7 @@ public class InvestmentBonusStat : GameplayStat
 
                 Alvedex.BigInteger bloatedTickCount = new BigInteger(tickCount * PRODUCTION_BLOAT_FACTOR);
 
-                Alvedex.BigInteger bonusAfterProdInvestment = (statValue * bloatedTickCount) / PRODUCTION_BLOAT_FACTOR;
-                bonus = bonusAfterProdInvestment;
+                bonus = (statValue * bloatedTickCount) / PRODUCTION_BLOAT_FACTOR;
 
                 MonoBehaviourSingleton<ResourceManager>.instance.ModifyResource("Points", bonus, statSuffixes);
                 
@@ -116,9 +114,9 @@ public class InvestmentBonusStat : GameplayStat
             {
                 // Rate per second is 1 / interval, scaled by the bloat factor so fractions survive
                 // the long cast. A 4s interval gives 0.25, or 2500 bloated, then statValue/4.
-                float deltaTime = 1f / InvestmentManager.instance.GetProductionInterval(config);
-                Alvedex.BigInteger deltaTimeInT = new BigInteger((long)(deltaTime * PRODUCTION_BLOAT_FACTOR));
-                m_perSecStatValue = (statValue * deltaTimeInT) / PRODUCTION_BLOAT_FACTOR;
+                float ticksPerSecond = 1f / InvestmentManager.instance.GetProductionInterval(config);
+                Alvedex.BigInteger bloatedTicksPerSecond = new BigInteger((long)(ticksPerSecond * PRODUCTION_BLOAT_FACTOR));
+                m_perSecStatValue = (statValue * bloatedTicksPerSecond) / PRODUCTION_BLOAT_FACTOR;
                 m_lastFramePerSecCalculation = Time.frameCount;
             }
             return m_perSecStatValue;

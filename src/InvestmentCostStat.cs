@@ -37,10 +37,10 @@ public class InvestmentCostStat : GameplayStat
     public int GetMaxPurchasableAmount()
     {
         BigInteger totalDebt = ResourceManager.instance.GetResource("Points");
-        BigInteger m_cachedPurchaseCost = GetPurchaseCost(m_maxPurchasableAmount);
+        BigInteger maxPurchasableCost = GetPurchaseCost(m_maxPurchasableAmount);
 
         //Calculate only if necessary. We cache these values until we know they're invalid 
-        if (totalDebt < m_cachedPurchaseCost || totalDebt >= m_nextMaxPurchasableCost)
+        if (totalDebt < maxPurchasableCost || totalDebt >= m_nextMaxPurchasableCost)
         {
             // Always adds at least one tier before stopping, so m_nextMaxPurchasableCost is the
             // cost of the first unaffordable count.
@@ -171,18 +171,18 @@ public class InvestmentCostStat : GameplayStat
 
         if (newAmountOwned > 1)
         {
-            int previousCost = newAmountOwned - 1;
+            int costTier = newAmountOwned - 1;
 
             if (newAmountOwned < MAX_FLOATING_POINT_COEFFICIENT_CALCULATION)
             {
                 //simply float power for small numbers
-                float coefficient = Mathf.Pow(InvestmentManager.instance.investmentCostMultiplier, previousCost);
+                float coefficient = Mathf.Pow(InvestmentManager.instance.investmentCostMultiplier, costTier);
                 costAfterCompound = BigInteger.Multiply(originalCost, coefficient);
             }
             else
             {
                 //BigInteger power for larger, more robust numbers
-                BigInteger coefficient = InvestmentManager.instance.GetCostCoefficient(previousCost);
+                BigInteger coefficient = InvestmentManager.instance.GetCostCoefficient(costTier);
                 costAfterCompound = BigInteger.Multiply(originalCost, coefficient);
             }
         }

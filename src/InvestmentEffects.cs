@@ -102,9 +102,7 @@ public class ModifyGameplayStatBase : BaseEffect
         Dictionary<string, string> args = new Dictionary<string, string>();
         args.Add("delta", deltaStr);
         // The key is suffixed by the stat name, so each stat needs its own localization entry.
-        string line = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("effect_desc_modify_gameplay_stat_base_" + stat, args);
-
-        return line;
+        return MonoBehaviourSingleton<LocalizationManager>.instance.GetText("effect_desc_modify_gameplay_stat_base_" + stat, args);
     }
 
     private bool DisplayAsPercent(string stat)
@@ -482,9 +480,7 @@ public class MultiplyGameplayStat : BaseEffect
         
         Dictionary<string, string> args = new Dictionary<string, string>();
         args.Add("percent", percent.ToString("#,##0.##"));
-        string line = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("effect_desc_multiply_gameplay_stat_" + stat, args);
-
-        return line;
+        return MonoBehaviourSingleton<LocalizationManager>.instance.GetText("effect_desc_multiply_gameplay_stat_" + stat, args);
     }
 
 }

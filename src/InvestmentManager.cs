@@ -750,9 +750,7 @@ public class InvestmentManager : MonoBehaviourSingleton<InvestmentManager>
 
 	public string GetLocalizedName(string investmentName)
 	{
-		string name = MonoBehaviourSingleton<LocalizationManager>.instance.GetText(investmentName + "_name", null);
-
-		return name;
+		return MonoBehaviourSingleton<LocalizationManager>.instance.GetText(investmentName + "_name", null);
 	}
 
 	public string GetLocalizedRankUpTitle(InvestmentItemConfig investmentConfig)

@@ -13,9 +13,9 @@ public static class JsonUtil
 	/// <summary>
 	/// Indented JSON, for display.
 	/// </summary>
-	public static string ConvertToJSONStringReadable(object obj)
+	public static string ConvertToJSONStringReadable(object value)
 	{
-		return JsonConvert.SerializeObject(obj, Formatting.Indented, converters);
+		return JsonConvert.SerializeObject(value, Formatting.Indented, converters);
 	}
 
 	/// <summary>
@@ -36,14 +36,14 @@ public static class JsonUtil
 			// prints its digits the same way as long.
 			if (reader.TokenType == JsonToken.String || reader.TokenType == JsonToken.Integer)
 			{
-				string text = Convert.ToString(reader.Value, CultureInfo.InvariantCulture);
+				string valueText = Convert.ToString(reader.Value, CultureInfo.InvariantCulture);
 				try
 				{
-					result = new Alvedex.BigInteger(text);
+					result = new Alvedex.BigInteger(valueText);
 				}
 				catch (FormatException)
 				{
-					throw new JsonSerializationException("\"" + text + "\" is not a whole number, at " + reader.Path + ".");
+					throw new JsonSerializationException("\"" + valueText + "\" is not a whole number, at " + reader.Path + ".");
 				}
 			}
 			else if (reader.TokenType != JsonToken.Null)

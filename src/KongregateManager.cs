@@ -221,8 +221,8 @@ public class KongregateManager : MonoBehaviourSingleton<KongregateManager>
 			}
 
 
-			apiDomain = (string)environment["apiDomain"];
-			apiKey = (string)environment["apiKey"];
+			apiDomain = environment["apiDomain"];
+			apiKey = environment["apiKey"];
 
 			if (PlatformUtil.isWeb)
 			{
@@ -232,7 +232,7 @@ public class KongregateManager : MonoBehaviourSingleton<KongregateManager>
 				// non-numeric text.
 				gameId = System.Convert.ToInt64((string)environment["webGameId"]);
 				swrveAppId = System.Convert.ToInt32((string)environment["WebPlayer"]["swrveAppID"]);
-				swrveApiKey = (string)environment["WebPlayer"]["swrveApiKey"];
+				swrveApiKey = environment["WebPlayer"]["swrveApiKey"];
 			}
 			else
 			{
@@ -246,7 +246,7 @@ public class KongregateManager : MonoBehaviourSingleton<KongregateManager>
 					// non-web platforms keep swrveAppId 0 and a null key.
 					JSONNode kongregatePlatformConfig = environment[Application.platform.ToString()];
 					swrveAppId = System.Convert.ToInt32((string)kongregatePlatformConfig["swrveAppID"]);
-					swrveApiKey = (string)kongregatePlatformConfig["swrveApiKey"];
+					swrveApiKey = kongregatePlatformConfig["swrveApiKey"];
 				}
 
 				// The adjust section is optional. Without it, adjustOfferwall and
@@ -254,8 +254,8 @@ public class KongregateManager : MonoBehaviourSingleton<KongregateManager>
 				JSONNode adjustConfig = environment["adjust"];
 				if (adjustConfig != null)
 				{
-					KongregateAPI.Settings.AdjustAppToken = (string)adjustConfig["appToken"];
-					KongregateAPI.Settings.AdjustEnvironment = (string)adjustConfig["environment"];
+					KongregateAPI.Settings.AdjustAppToken = adjustConfig["appToken"];
+					KongregateAPI.Settings.AdjustEnvironment = adjustConfig["environment"];
 				
 					KongregateAPI.Settings.AdjustEventTokenMap = new Dictionary<string, object>()
 				    {
@@ -264,8 +264,8 @@ public class KongregateManager : MonoBehaviourSingleton<KongregateManager>
 						{ "session", (string)adjustConfig["sessionEventToken"] },
 				    };
 				
-					adjustOfferwall = (string)adjustConfig["offerwall"];
-					adjustRewardVideo = (string)adjustConfig["rewardvideo"];
+					adjustOfferwall = adjustConfig["offerwall"];
+					adjustRewardVideo = adjustConfig["rewardvideo"];
 			    }
 			}
 
