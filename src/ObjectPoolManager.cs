@@ -79,13 +79,13 @@ public class ObjectPoolManager : MonoBehaviourSingleton< ObjectPoolManager >
     /// </summary>
     public void ResetAllCache() 
     {
-        foreach( var keys in m_pool.Values ) 
+        foreach( var itemList in m_pool.Values ) 
         {
-            foreach( var key in keys ) 
+            foreach( var item in itemList ) 
             {
-                if( key.active ) 
+                if( item.active ) 
                 {
-                    ObjectPoolManager.instance.Release( key.gameObject );
+                    ObjectPoolManager.instance.Release( item.gameObject );
                 }
             }
         }
@@ -229,10 +229,10 @@ public class ObjectPoolManager : MonoBehaviourSingleton< ObjectPoolManager >
                 item.gameObject.SetActive(true);
                 // A particle system on the root is restarted so a reused effect plays from the
                 // beginning again.
-                ParticleSystem hasPSOnRole = item.gameObject.GetComponent<ParticleSystem>();
-                if (hasPSOnRole != null)
+                ParticleSystem rootParticleSystem = item.gameObject.GetComponent<ParticleSystem>();
+                if (rootParticleSystem != null)
                 {
-                    hasPSOnRole.Play(true);
+                    rootParticleSystem.Play(true);
                 }
                 return item.gameObject;
             }
@@ -406,8 +406,8 @@ public class ObjectPoolManager : MonoBehaviourSingleton< ObjectPoolManager >
     /// </summary>
     public void CameraPreLoad( GameObject go )
     {
-        RectTransform rv = go.transform as RectTransform;
-        if( rv != null )
+        RectTransform rectTransform = go.transform as RectTransform;
+        if( rectTransform != null )
         {
             UIUtil.AttachChild( UIManager.instance.gameObject, go, false );
         }

@@ -132,13 +132,13 @@ public class PointsPanel : MonoBehaviour {
 
   private void UpdateBuyAmount( ) {
     if ( buyAmountLabel != null ) {
-      int amt = ResourceManager.instance.buyAmount;
+      int buyAmount = ResourceManager.instance.buyAmount;
       // A buy amount of -1 means buy maximum and gets its own label.
-      if ( amt == -1 ) {
+      if ( buyAmount == ResourceManager.BUY_MAX ) {
         buyAmountLabel.text = LocalizationManager.instance.GetText( "BuyMaxLabel" );
       }
       else {
-        buyAmountLabel.text = LocalizationManager.instance.GetText( "BuyAmountLabel", new System.Collections.Generic.Dictionary<string, string>{ { "amount", $"{amt}" } } );
+        buyAmountLabel.text = LocalizationManager.instance.GetText( "BuyAmountLabel", new System.Collections.Generic.Dictionary<string, string>{ { "amount", $"{buyAmount}" } } );
       }
     }
 

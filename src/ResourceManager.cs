@@ -31,10 +31,10 @@ public class ResourceManager : MonoBehaviourSingleton<ResourceManager> {
             this.buyIndex = MonoBehaviourSingleton<UserGameSettingsManager>.instance.buyAmountIndex;
             // A stored index outside the list, from old or edited settings, is clamped and written
             // back, e.g. 9 becomes 4 (buy max).
-            int checkBuyIndex = Mathf.Clamp(this.buyIndex, 0, buyAmounts.Count - 1);
-            if (checkBuyIndex != this.buyIndex) {
-                this.buyIndex = checkBuyIndex;
-                MonoBehaviourSingleton<UserGameSettingsManager>.instance.buyAmountIndex = checkBuyIndex;
+            int clampedBuyIndex = Mathf.Clamp(this.buyIndex, 0, buyAmounts.Count - 1);
+            if (clampedBuyIndex != this.buyIndex) {
+                this.buyIndex = clampedBuyIndex;
+                MonoBehaviourSingleton<UserGameSettingsManager>.instance.buyAmountIndex = clampedBuyIndex;
             }
             this.buyAmount = buyAmounts[this.buyIndex];
             m_seenEventResources = GetResource("Event");

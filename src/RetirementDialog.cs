@@ -59,13 +59,13 @@ public class RetirementDialog : BaseDialog
         if (bonusText != null)
         {
             m_bankedPrestige = RetirementManager.instance.GetPrestigeInBank();
-            string text = string.Empty;
+            string bankedStatsText = string.Empty;
             Color color = bonusText.color;
 
             // Zero or a negative value counts as no new followers and uses the alternate color.
             if (m_bankedPrestige <= 0)
             {
-                text = LocalizationManager.instance.GetText("RetirementDialog_NoFollowers");
+                bankedStatsText = LocalizationManager.instance.GetText("RetirementDialog_NoFollowers");
                 color = noNewFollowersColor;
             }
             else
@@ -82,28 +82,28 @@ public class RetirementDialog : BaseDialog
                 Dictionary<string, string> properties = new Dictionary<string, string>();
 
                 properties.Add("count", m_bankedPrestige.Abbreviate());
-                text = LocalizationManager.instance.GetText("RetirementDialog_NewFollowers", properties);
+                bankedStatsText = LocalizationManager.instance.GetText("RetirementDialog_NewFollowers", properties);
 
                 // The percentage is only added when total prestige is positive, which avoids
                 // dividing by zero.
                 if (totalPrestige > 0)
                 {
                     float prestigePercent = m_bankedPrestige.CalculatePercent(totalPrestige);
-                    text += " (+" + prestigePercent + "%)";
+                    bankedStatsText += " (+" + prestigePercent + "%)";
                 }
 
                 properties.Clear();
                 properties.Add("bonus", bonus.Abbreviate());
-                text += ("\n" + LocalizationManager.instance.GetText("RetirementDialog_FollowerBonus", properties));
+                bankedStatsText += ("\n" + LocalizationManager.instance.GetText("RetirementDialog_FollowerBonus", properties));
 
                 properties.Clear();
                 properties.Add("points", EndorsementManager.instance.potentialPoints.ToString());
-                text += ("\n" + LocalizationManager.instance.GetText("RetirementDialog_EndorsementPoints", properties));
+                bankedStatsText += ("\n" + LocalizationManager.instance.GetText("RetirementDialog_EndorsementPoints", properties));
 
                 color = defaultColor;
             }
 
-            bonusText.text = text;
+            bonusText.text = bankedStatsText;
             bonusText.color = color;
         }
     }

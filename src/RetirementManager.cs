@@ -12,8 +12,8 @@ public class RetirementManager : MonoBehaviourSingleton<RetirementManager>
     private const float UPDATE_INTERVAL = 1.0f; //1 second
 
     private BigInteger m_cachedPrestigeCount = new BigInteger(0); //Store the current prestige count. This enables us to only recompute the Pow() below whenever the user's prestige count changes
-    private BigInteger m_cachedPrestigePlusOne = new BigInteger(1);
-    private BigInteger m_cachedPrestigePlusOneSq = new BigInteger(1);
+    private BigInteger m_cachedDoublePrestigePlusOne = new BigInteger(1);
+    private BigInteger m_cachedDoublePrestigePlusOneSq = new BigInteger(1);
 
     private float m_intervalTimer = UPDATE_INTERVAL;
 
@@ -119,8 +119,8 @@ public class RetirementManager : MonoBehaviourSingleton<RetirementManager>
         {
             // Cached values hold (2p+1) and (2p+1)^2 for current prestige p; they change only when
             // p changes, to avoid repeating Pow every second.
-            m_cachedPrestigePlusOne = (2 * currentPrestigeCount) + 1;
-            m_cachedPrestigePlusOneSq = MathBigInteger.Pow(m_cachedPrestigePlusOne, 2);
+            m_cachedDoublePrestigePlusOne = (2 * currentPrestigeCount) + 1;
+            m_cachedDoublePrestigePlusOneSq = MathBigInteger.Pow(m_cachedDoublePrestigePlusOne, 2);
             m_cachedPrestigeCount = currentPrestigeCount.Clone();
         }
 
@@ -140,10 +140,10 @@ public class RetirementManager : MonoBehaviourSingleton<RetirementManager>
              pointsParam = new BigInteger(0);
         }
 
-        BigInteger radicand = m_cachedPrestigePlusOneSq + pointsParam;
+        BigInteger radicand = m_cachedDoublePrestigePlusOneSq + pointsParam;
         BigInteger radical = MathBigInteger.Sqrt(radicand);
 
-        BigInteger difference = radical - m_cachedPrestigePlusOne;
+        BigInteger difference = radical - m_cachedDoublePrestigePlusOne;
         BigInteger quotient = difference / 2;        
 
         BigInteger prestigeGained = MonoBehaviourSingleton<UserManager>.instance.GetSavedStatGameValue(STAT_PRESTIGE_GAINED);

@@ -587,10 +587,10 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 									UserModel activatedEventUserModel = MonoBehaviourSingleton<UserEventManager>.instance.GetActivatedEventUserModel();
 									if (!string.IsNullOrEmpty(activatedScheduleName) && activatedEventUserModel != null)
 									{
-										string value = UserModel.Serialize(activatedEventUserModel);
+										string serializedEventUser = UserModel.Serialize(activatedEventUserModel);
 										// Dictionary.Add throws if the schedule name collides with
 										// a key from Pack.
-										packedUser.Add(activatedScheduleName, value);
+										packedUser.Add(activatedScheduleName, serializedEventUser);
 									}
 								}
 							}
@@ -730,15 +730,15 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 	{
 		if (titleData != null)
 		{
-			string value;
-			if (titleData.TryGetValue("ClientVersion", out value) && value != null)
+			string clientVersionJson;
+			if (titleData.TryGetValue("ClientVersion", out clientVersionJson) && clientVersionJson != null)
 			{
 				Dictionary<string, Dictionary<string, string>> versionConfigs = null;
 				try
 				{
 					// Expected shape: platform name mapping to an object with "version" and
 					// optional "url" strings.
-					versionConfigs = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(value);
+					versionConfigs = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(clientVersionJson);
 				}
 				catch (Exception)
 				{
@@ -891,7 +891,7 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 		// stays in place.
 		if (!MonoBehaviourSingleton<IAPManager>.instance.HasPendingPurchase())
 		{
-			List<LocalNotificationModel> list = new List<LocalNotificationModel>();
+			List<LocalNotificationModel> notifications = new List<LocalNotificationModel>();
 			int minute = 60;
 			int hour = minute * 60;
 			int day = hour * 24;
@@ -918,12 +918,12 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 										int shopItemCountdownTimer = MonoBehaviourSingleton<ShopManager>.instance.GetShopItemCountdownTimer(timerName);
 										if (shopItemCountdownTimer > 0)
 										{
-											int predVal = Alvedex.DictParserUtil.ParseInt(prerequisite);
+											int requiredValue = Alvedex.DictParserUtil.ParseInt(prerequisite);
 											// A timer prerequisite is met once its countdown plus
 											// the required value has passed. For example, a
 											// countdown of 1000 plus a required 7200 gives an
 											// event time of 8200.
-											int eventTime = shopItemCountdownTimer + predVal;
+											int eventTime = shopItemCountdownTimer + requiredValue;
 											int timeRemaining = Alvedex.TimeHelper.GetTimeRemainingUntilEvent(eventTime);
 											// Notifications fire two hours before the shop item
 											// unlocks. If 3 hours remain, the notification fires
@@ -932,7 +932,7 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 											int leadTime = hour * 2;
 											if (timeRemaining > leadTime)
 											{
-												list.Add(new LocalNotificationModel
+												notifications.Add(new LocalNotificationModel
 												{
 													type = LocalNotificationType.Shop,
 													fireDate = DateTime.Now.AddSeconds(timeRemaining - leadTime),
@@ -958,7 +958,7 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 				int bonusTimeRemaining = MonoBehaviourSingleton<AdManager>.instance.GetBonusTimeRemaining(AdType.Stackable);
 				if (bonusTimeRemaining > 0)
 				{
-					list.Add(new LocalNotificationModel
+					notifications.Add(new LocalNotificationModel
 					{
 						type = LocalNotificationType.Ad,
 						fireDate = DateTime.Now.AddSeconds(bonusTimeRemaining),
@@ -969,14 +969,14 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 				{
 					if (MonoBehaviourSingleton<AdManager>.instance.IsVideoAdAvailable())
 					{
-						list.Add(new LocalNotificationModel
+						notifications.Add(new LocalNotificationModel
 						{
 							type = LocalNotificationType.Ad,
 							fireDate = DateTime.Now.AddSeconds(minute),
 							message = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("LocalNotification_Ad_BonusNotActive", null)
 						});
 					}
-					list.Add(new LocalNotificationModel
+					notifications.Add(new LocalNotificationModel
 					{
 						type = LocalNotificationType.Ad,
 						fireDate = DateTime.Now.AddSeconds(hour * 6),
@@ -984,13 +984,13 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 					});
 				}
 			}
-			list.Add(new LocalNotificationModel
+			notifications.Add(new LocalNotificationModel
 			{
 				type = LocalNotificationType.Retention,
 				fireDate = DateTime.Now.AddSeconds(hour * 2),
 				message = MonoBehaviourSingleton<LocalizationManager>.instance.GetText("LocalNotification_Retention_2Hours", null)
 			});
-			list.Add(new LocalNotificationModel
+			notifications.Add(new LocalNotificationModel
 			{
 				type = LocalNotificationType.Retention,
 				fireDate = DateTime.Now.AddSeconds(day),
@@ -999,7 +999,7 @@ public class SessionManager : MonoBehaviourSingleton<SessionManager>
 			// The list is rebuilt from scratch every time and passed with the flag set to true.
 			// The retention reminders always join it, so they move forward by two hours and one
 			// day on each save.
-			MonoBehaviourSingleton<NotificationManager>.instance.ScheduleLocalNotifications(list, true);
+			MonoBehaviourSingleton<NotificationManager>.instance.ScheduleLocalNotifications(notifications, true);
 		}
 	}
 }

@@ -150,19 +150,19 @@ public class ShopDialog : BaseDialog, IEnumeratorPopulate {
         if(itemsGridLayout) {
             // Includes inactive children so hidden items are still checked and removed.
             ShopGridItem[] itemGridItems = itemsGridLayout.gameObject.GetComponentsInChildren<ShopGridItem>(true);
-            foreach(ShopGridItem itemGridItem in itemGridItems) {
-                if(MonoBehaviourSingleton<ShopManager>.instance.IsShopItemActive(itemGridItem.shopItemConfig)) {
+            foreach(ShopGridItem gridItem in itemGridItems) {
+                if(MonoBehaviourSingleton<ShopManager>.instance.IsShopItemActive(gridItem.shopItemConfig)) {
                     // Items that are no longer active, or that have become the featured offer, are
                     // destroyed and are never re-added here; only PopulateItems adds items.
-                    if(itemGridItem.shopItemConfig != featuredShopItemConfig) {
-                        itemGridItem.RefreshState(refreshResetTime);
+                    if(gridItem.shopItemConfig != featuredShopItemConfig) {
+                        gridItem.RefreshState(refreshResetTime);
                     }
                     else {
-                        GameObject.Destroy(itemGridItem.gameObject);
+                        GameObject.Destroy(gridItem.gameObject);
                     }
                 }
                 else {
-                    GameObject.Destroy(itemGridItem.gameObject);
+                    GameObject.Destroy(gridItem.gameObject);
                 }
             }
         }

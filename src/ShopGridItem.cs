@@ -101,7 +101,7 @@ public class ShopGridItem : PurchasableGridItem
 
 		if (spriteIconWrapper)
 		{
-			GameObject prefab = MonoBehaviourSingleton<SpriteManager>.instance.GetShopItemSprite(shopItemConfig.name);
+			GameObject prefab = MonoBehaviourSingleton<SpriteManager>.instance.GetShopItemPrefab(shopItemConfig.name);
 			if (prefab)
 			{
 				// A new child is added on every Populate call, so repopulating the same item
@@ -211,17 +211,17 @@ public class ShopGridItem : PurchasableGridItem
 					bool hasAllRequisites = DictParserUtil.ParseBool(timerPrereq);
 					if (!hasAllRequisites)
 					{
-						string name = DictParserUtil.ParseString(timerPrereq);
+						string timerName = DictParserUtil.ParseString(timerPrereq);
 						int duration = DictParserUtil.ParseInt(timerPrereq);
 
-						int startTime = MonoBehaviourSingleton<ShopManager>.instance.GetShopItemCountdownTimer(name);
+						int startTime = MonoBehaviourSingleton<ShopManager>.instance.GetShopItemCountdownTimer(timerName);
 						// A start time of 0 means the timer has not started. It starts only when
 						// startTimer is requested and is saved right away so it survives a
 						// restart.
 						if (startTime == 0 && startTimer)
 						{
 							startTime = MonoBehaviourSingleton<TimeManager>.instance.serverTime;
-							MonoBehaviourSingleton<ShopManager>.instance.SetShopItemCountdownTimer(name, startTime);
+							MonoBehaviourSingleton<ShopManager>.instance.SetShopItemCountdownTimer(timerName, startTime);
 							MonoBehaviourSingleton<SessionManager>.instance.SaveUser();
 						}
 						// For example, a start of 1000 with a duration of 3600 ends at 4600 server

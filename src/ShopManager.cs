@@ -199,7 +199,7 @@ public class ShopManager : MonoBehaviourSingleton<ShopManager>
 	/// </summary>
 	public bool CheckShopItemRewardLimits(ShopItemConfig shopItemConfig)
 	{
-		var hasLimit = true;
+		var withinLimits = true;
 
         if (shopItemConfig != null)
         {
@@ -239,7 +239,7 @@ public class ShopManager : MonoBehaviourSingleton<ShopManager>
 								// already at its limit when the reward count is 0.
 								if (itemCount >= itemLimit || newCount > itemLimit) 
 								{
-									hasLimit = false;
+									withinLimits = false;
                                     break;
 								}
 							}
@@ -253,7 +253,7 @@ public class ShopManager : MonoBehaviourSingleton<ShopManager>
             Debug.LogWarning("Shop item config is null.");
 		}
 
-		return hasLimit;
+		return withinLimits;
 	}
 
     /// <summary>
@@ -351,9 +351,7 @@ public class ShopManager : MonoBehaviourSingleton<ShopManager>
 	/// </summary>
 	public bool CanPurchaseShopItem(ShopItemConfig shopItemConfig)
 	{
-		var canPurchase = CheckShopItemResourceCost(shopItemConfig) && CheckShopItemRewardLimits(shopItemConfig);
-
-		return canPurchase;
+		return CheckShopItemResourceCost(shopItemConfig) && CheckShopItemRewardLimits(shopItemConfig);
 	}
 	#endregion
 
@@ -503,7 +501,7 @@ public class ShopManager : MonoBehaviourSingleton<ShopManager>
 		{
 			// The rewards summary is built before the rewards are applied, so it reflects the
 			// config rather than any state changed by applying them.
-			var e = new EconomyAnalyticsEvent()
+			var economyEvent = new EconomyAnalyticsEvent()
 			{
 				type = "ShopItem",
 				summary = RewardHelper.SummarizeRewards(shopItemConfig.rewards),
@@ -519,7 +517,7 @@ public class ShopManager : MonoBehaviourSingleton<ShopManager>
 			//Save user
 			SessionManager.instance.SaveUserImmediately();
 			
-			AnalyticsHelper.TrackEvent(e);
+			AnalyticsHelper.TrackEvent(economyEvent);
             if (callback != null)
             {
 				callback(shopItemConfig);
@@ -544,10 +542,10 @@ public class ShopManager : MonoBehaviourSingleton<ShopManager>
 				{ "resourceCost", "" + shopItemConfig.resourceCost },
 			};
 
-            var shopDialog = DialogGrid.instance.scrollRectSnap.selectedDialog;
+            var selectedDialog = DialogGrid.instance.scrollRectSnap.selectedDialog;
             // Inside the shop dialog a plain alert is enough. Anywhere else the confirm scrolls
             // the dialog grid to index 0 when accepted.
-            if (shopDialog is ShopDialog)
+            if (selectedDialog is ShopDialog)
 			{
                 DialogHelper.DisplayFancyAlert(UncleSamState.Neutral_Idle, MonoBehaviourSingleton<LocalizationManager>.instance.GetPrefixedText("NotEnoughResource", "AlertMessage_", messageVariables));
 			}

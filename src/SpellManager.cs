@@ -293,8 +293,8 @@ public class SpellManager : MonoBehaviourSingleton<SpellManager>
                 spellModel.startChargeTime = currTime;
 
                 //Track analytics
-                UserManager.instance.ModifySavedStat("spell_cast_count_all", (BigInteger)1);
-                UserManager.instance.ModifySavedStat("spell_cast_count_" + spellName, (BigInteger)1);
+                UserManager.instance.ModifySavedStat("spell_cast_count_all", 1);
+                UserManager.instance.ModifySavedStat("spell_cast_count_" + spellName, 1);
             }
             else
             {

@@ -175,10 +175,10 @@ public class SpriteManager : MonoBehaviourSingleton<SpriteManager>
 
         if (!m_updatedSprites.Contains(spriteName))
         {
-            UnityEngine.Object obj = AssetBundleManager.Load(spriteName);
-            if (obj != null)
+            UnityEngine.Object asset = AssetBundleManager.Load(spriteName);
+            if (asset != null)
             {
-                Texture2D texture = obj as Texture2D;
+                Texture2D texture = asset as Texture2D;
                 if (texture != null)
                 {
                     // A raw texture becomes a full-size sprite with a centered pivot. Example: a
@@ -187,7 +187,7 @@ public class SpriteManager : MonoBehaviourSingleton<SpriteManager>
                 }
                 else
                 {
-                    sprite = obj as Sprite;
+                    sprite = asset as Sprite;
                 }
 
                 if (sprite != null)
@@ -213,12 +213,12 @@ public class SpriteManager : MonoBehaviourSingleton<SpriteManager>
     /// </summary>
     public string GetSpriteName(string key)
     {
-        string spriteKey = null;
+        string spriteName = null;
         if (m_spriteNamesByKey != null)
         {
-            m_spriteNamesByKey.TryGetValue(key, out spriteKey);
+            m_spriteNamesByKey.TryGetValue(key, out spriteName);
         }
-        return spriteKey;
+        return spriteName;
     }
 
     public Sprite GetResourceIcon(string resourceType)
@@ -261,7 +261,7 @@ public class SpriteManager : MonoBehaviourSingleton<SpriteManager>
         return GetSprite(GetSpriteName(key), string.Empty);
     }
 
-    public GameObject GetShopItemSprite(string shopItemName)
+    public GameObject GetShopItemPrefab(string shopItemName)
     {
         string shopItemKey = "shop_icon_" + shopItemName;
         string shopItemPrefabName = GetSpriteName(shopItemKey);

@@ -57,9 +57,9 @@ public class TrophiesDialog : BaseDialog {
         }
         // Checks activeInHierarchy so the amount is not computed when the container is hidden.
         if(premiumCurrencyAmount != null && premiumCurrencyAmount.gameObject.activeInHierarchy) {
-            BigInteger b = MonoBehaviourSingleton<ResourceManager>.instance.GetResource("Premium");
+            BigInteger premiumAmount = MonoBehaviourSingleton<ResourceManager>.instance.GetResource("Premium");
             // Abbreviated with 3 as the precision argument to keep large amounts short.
-            premiumCurrencyAmount.text = BigIntegerUtil.Abbreviate(b, 3);
+            premiumCurrencyAmount.text = BigIntegerUtil.Abbreviate(premiumAmount, 3);
         }
     }
 

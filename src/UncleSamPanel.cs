@@ -43,21 +43,21 @@ public class UncleSamPanel : MonoBehaviour
     {
         if (m_uncleSam == null)
         {
-            string empty = string.Empty;
+            string prefabName = string.Empty;
             // Both idle and gesture states of a mood share one prefab; only the animator trigger
             // in PlayUncleSam tells them apart.
             switch (m_state)
             {
                 case UncleSamState.Neutral_Idle:
                 case UncleSamState.Neutral_Hatsoff:
-                    empty = PREFAB_NEUTRAL;
+                    prefabName = PREFAB_NEUTRAL;
                     break;
                 case UncleSamState.Aggressive_Idle:
                 case UncleSamState.Aggressive_Fist:
-                    empty = PREFAB_AGGRESSIVE;
+                    prefabName = PREFAB_AGGRESSIVE;
                     break;
                 case UncleSamState.CTA_Idle:
-                    empty = PREFAB_CTA;
+                    prefabName = PREFAB_CTA;
                     break;
                 default:
                     Debug.LogError("Unable to load uncle sam prefab, " + m_state.ToString() + " is not a valid state.");
@@ -65,9 +65,9 @@ public class UncleSamPanel : MonoBehaviour
             }
             // An unknown state leaves the name empty, so no object is fetched and the panel stays
             // without a mascot.
-            if (!string.IsNullOrEmpty(empty))
+            if (!string.IsNullOrEmpty(prefabName))
             {
-                m_uncleSam = MonoBehaviourSingleton<ObjectPoolManager>.instance.Get(empty);
+                m_uncleSam = MonoBehaviourSingleton<ObjectPoolManager>.instance.Get(prefabName);
                 if (m_uncleSam != null)
                 {
                     // The pooled object may carry a position from its last use, so it is reset to
@@ -83,17 +83,17 @@ public class UncleSamPanel : MonoBehaviour
     {
         if (m_uncleSam != null)
         {
-            Animator component = m_uncleSam.GetComponent<Animator>();
-            if (component != null)
+            Animator animator = m_uncleSam.GetComponent<Animator>();
+            if (animator != null)
             {
                 // Idle states set no trigger and rely on the animator's default state.
                 if (m_state == UncleSamState.Neutral_Hatsoff)
                 {
-                    component.SetTrigger("NeutralHatoff");
+                    animator.SetTrigger("NeutralHatoff");
                 }
                 else if (m_state == UncleSamState.Aggressive_Fist)
                 {
-                    component.SetTrigger("AggressiveFist");
+                    animator.SetTrigger("AggressiveFist");
                 }
             }
         }

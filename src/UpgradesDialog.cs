@@ -167,9 +167,9 @@ public class UpgradesDialog : BaseDialog, IEnumeratorPopulate {
         if(upgradesGridLayout != null) {
             GameObjectUtil.DestroyChildren(upgradesGridLayout.gameObject);
 
-            List<UpgradeItemConfig> purchaseableConfigs = MonoBehaviourSingleton<UpgradeManager>.instance.GetPurchasableUpgradeItemConfigs();
-            if(purchaseableConfigs != null) {
-                foreach(UpgradeItemConfig upgradeConfig in purchaseableConfigs) {
+            List<UpgradeItemConfig> purchasableConfigs = MonoBehaviourSingleton<UpgradeManager>.instance.GetPurchasableUpgradeItemConfigs();
+            if(purchasableConfigs != null) {
+                foreach(UpgradeItemConfig upgradeConfig in purchasableConfigs) {
                     AddUpgradeGridItem(upgradeConfig);
                 }
             }

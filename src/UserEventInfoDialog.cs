@@ -73,9 +73,9 @@ public class UserEventInfoDialog : BaseDialog {
             // percentage.
             ProgressBarBehaviour.TextFormatDelegate formatMethod = delegate (ProgressBarBehaviour pb)
             {
-                string s1 = BigIntegerUtil.Abbreviate(currEventResource, 3);
-                string s2 = BigIntegerUtil.Abbreviate(maxEventResource, 3);
-                return s1 + " / " + s2;
+                string currAmountText = BigIntegerUtil.Abbreviate(currEventResource, 3);
+                string maxAmountText = BigIntegerUtil.Abbreviate(maxEventResource, 3);
+                return currAmountText + " / " + maxAmountText;
             };
 
             progressBar.textFormatter = formatMethod;
